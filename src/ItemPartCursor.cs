@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class ItemPartCursor : MonoBehaviour
+{
+    /// <summary>
+    /// Marks which cursor shows over the part.
+    /// </summary>
+    public enum CursorType
+    {
+        take,
+        move,
+        padlock,
+        loupe
+    };
+
+    public CursorType cursorType;
+}

@@ -1,0 +1,54 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Solved when the number of parts in the correct position equals solvedCount. The parts then lose
+/// their colliders and scripts, which locks them.
+/// </summary>
+public class ItemPuzzle : MonoBehaviour
+{
+    List<ItemPuzzlePart> itemsPuzzleParts = new List<ItemPuzzlePart>();
+
+    public List<ItemPartAnimation> itemPartsAnimation = new List<ItemPartAnimation>();
+    public int solvedCount;
+
+    public ItemPart ip;
+
+    /// <summary>
+    /// Duplicates are ignored, so a part is counted once.
+    /// </summary>
+    public void AddPart(ItemPuzzlePart ipp)
+    {
+        if (!itemsPuzzleParts.Contains(ipp))
+        {
+            itemsPuzzleParts.Add(ipp);
+            CheckSolved();
+        }
+    }
+
+    public void RemovePart(ItemPuzzlePart ipp)
+    {
+        if (itemsPuzzleParts.Contains(ipp))
+        {
+            itemsPuzzleParts.Remove(ipp);
+            CheckSolved();
+        }
+    }
+
+    public void CheckSolved()
+    {
+        if(itemsPuzzleParts.Count == solvedCount)
+        {
+            foreach(ItemPartAnimation ipa in itemPartsAnimation)
+            {
+                ipa.MoveToTargetTransform();
+            }
+
+            foreach (ItemPuzzlePart ipp in itemsPuzzleParts)
+            {
+                Destroy(ipp.GetComponent<Collider>());
+                Destroy(ipp);
+            }
+        }
+    }
+}

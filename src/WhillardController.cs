@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public class WhillardController : MonoBehaviour {
+
+	bool enteredFloor;
+	void Update () {
+		RaycastHit hit;
+		Vector3 fwd = transform.TransformDirection (Vector3.down);
+		Vector3 middlePos = transform.position;
+		Vector3 start = new Vector3 (middlePos.x, transform.position.y, transform.position.z);
+
+		if (Physics.Raycast (start, fwd, out hit, 2f))
+		{
+			if (hit.collider.tag == "Floor") 
+			{
+				this.GetComponent<Animator> ().SetTrigger ("FallDown");
+				if(!gameObject.GetComponent<Rigidbody>())
+				gameObject.AddComponent <Rigidbody>();
+				this.GetComponent<Animator> ().applyRootMotion = false;
+			}
+		}
+	}
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+
+/// <summary>
+/// Turns about its vertical axis only, by looking at a point at its own height.
+/// </summary>
+public class tmp2 : MonoBehaviour
+{
+    public Transform target;
+
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+        Vector3 t = new Vector3(transform.position.x, transform.position.y, target.position.z);
+        transform.LookAt(t);
+    }
+}
