@@ -27,7 +27,7 @@ public class AmandaDoorEvent : MonoBehaviour
 
     private void Start()
     {
-        if(GameManager._instance.playerState == GameManager.PlayerState.forAmanda)
+        if(GameManager._instance.playerState == GameManager.PlayerState.normal)
         {
             RotateToTarget();
         }

@@ -169,7 +169,7 @@ public class ArmsController : MonoBehaviour
     {
         // Cleanup runs only in the Normal player state. Otherwise masks, arms and the camera near
         // value stay as they are.
-        if (GameManager._instance.playerState == GameManager.States.Normal)
+        if (GameManager._instance.playerState == GameManager.PlayerState.normal)
         {
             ToggleClothes(false);
 

@@ -80,7 +80,7 @@ public class CadrsController : MonoBehaviour {
         if (type == Type.atStart) {
             if (blackScreen != null) {
                 if (gameManager == null) { gameManager = GameManager._instance; }
-                if (setBlackScreen && gameManager.playerState == GameManager.PlayerState.alive) blackScreen.SetBlackScreen();
+                if (setBlackScreen && gameManager.playerState == GameManager.PlayerState.normal) blackScreen.SetBlackScreen();
             }
             ActiveCutscene(0);
         }
@@ -106,7 +106,7 @@ public class CadrsController : MonoBehaviour {
         if (gameManager == null)
             gameManager = GameManager._instance;
 
-        if (gameManager.playerState == GameManager.PlayerState.alive) {
+        if (gameManager.playerState == GameManager.PlayerState.normal) {
             // triggerBlocked makes a trigger cutscene play at most once per object.
             if (type == Type.onTrigger && other.tag == "Player" && !triggerBlocked) {
                 ActiveCutscene(2);
@@ -131,7 +131,7 @@ public class CadrsController : MonoBehaviour {
         }
 
         if (gameManager == null) { gameManager = GameManager._instance; }
-        if (gameManager.playerState == GameManager.PlayerState.alive) {
+        if (gameManager.playerState == GameManager.PlayerState.normal) {
 
             if (setSuddenlyDark && !skip)
                 blackScreen.SetBlackScreen();
@@ -141,7 +141,7 @@ public class CadrsController : MonoBehaviour {
     }
     public void SetBlackScreen2() {
         if (gameManager == null) { gameManager = GameManager._instance; }
-        if (gameManager.playerState == GameManager.PlayerState.alive) {
+        if (gameManager.playerState == GameManager.PlayerState.normal) {
             blackScreen.Fade(0.7f, 1);
         }
     }
@@ -167,7 +167,7 @@ public class CadrsController : MonoBehaviour {
             gameManager = GameManager._instance;
         }
 
-        if (gameManager.playerState == GameManager.PlayerState.alive) {
+        if (gameManager.playerState == GameManager.PlayerState.normal) {
             if (backgroundMusic != null && !backgroundMusic.isPlaying)
                 backgroundMusic.Play();
 
@@ -200,7 +200,7 @@ public class CadrsController : MonoBehaviour {
             if (gameManager == null)
                 gameManager = GameManager._instance;
 
-            if (setBlackScreen && gameManager.playerState == GameManager.PlayerState.alive) {
+            if (setBlackScreen && gameManager.playerState == GameManager.PlayerState.normal) {
                 SetBlackScreen(false);
             }
 
@@ -209,7 +209,7 @@ public class CadrsController : MonoBehaviour {
 
             // Rechecked because steps above may have changed the player state; a dead player gets
             // no takeover.
-            if (gameManager.playerState == GameManager.PlayerState.alive)
+            if (gameManager.playerState == GameManager.PlayerState.normal)
                 Invoke("Active", activeTime);
 
             if (timeToEndCutscene != -1)
@@ -265,7 +265,7 @@ public class CadrsController : MonoBehaviour {
         transformingCamera = true;
         if (gameManager == null) { gameManager = GameManager._instance; }
         // Fades the black screen back out once the camera is already at the cutscene point.
-        if (setBlackScreen && gameManager.playerState == GameManager.PlayerState.alive) blackScreen.Fade(0.7f, 0);
+        if (setBlackScreen && gameManager.playerState == GameManager.PlayerState.normal) blackScreen.Fade(0.7f, 0);
         EyeMaskController._instance.CheckHavingMask();
 
         // Stands the player up so the restored view is not left at crouch height.
@@ -278,7 +278,7 @@ public class CadrsController : MonoBehaviour {
             gameManager = GameManager._instance;
         }
 
-        if (gameManager.playerState == GameManager.PlayerState.alive)
+        if (gameManager.playerState == GameManager.PlayerState.normal)
             SetBlackScreen(true);
 
         skip = true;
@@ -290,7 +290,7 @@ public class CadrsController : MonoBehaviour {
             gameManager = GameManager._instance;
         }
 
-        if (gameManager.playerState == GameManager.PlayerState.alive)
+        if (gameManager.playerState == GameManager.PlayerState.normal)
             SetBlackScreen(false);
 
         StopAdditions(2);
@@ -408,7 +408,7 @@ public class CadrsController : MonoBehaviour {
             musicBox.enabled = true;
 
         if (gameManager == null) { gameManager = GameManager._instance; }
-        if (gameManager.playerState == GameManager.PlayerState.alive) blackScreen.Fade(0.7f, 0);
+        if (gameManager.playerState == GameManager.PlayerState.normal) blackScreen.Fade(0.7f, 0);
 
         if (displacementPoint != null) {
             Transform player = GameObject.FindGameObjectWithTag("Player").transform;

@@ -1,5 +1,4 @@
 using System;
-using Assets;
 using System.Collections.Generic;
 using UnityEngine;
 

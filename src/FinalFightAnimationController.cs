@@ -15,7 +15,7 @@ public class FinalFightAnimationController : MonoBehaviour
     /// </summary>
     void Start()
     {
-        if (GameManager._instance.playerState == GameManager.PlayerState.alive)
+        if (GameManager._instance.playerState == GameManager.PlayerState.normal)
         {
             willardAI = willard.GetComponent<WillardAI>();
             willard.transform.position = willardDisplacmentPoint.position;
@@ -39,7 +39,7 @@ public class FinalFightAnimationController : MonoBehaviour
 
     void SeWillard()
     {
-        if (GameManager._instance.playerState == GameManager.PlayerState.alive)
+        if (GameManager._instance.playerState == GameManager.PlayerState.normal)
         {
             willardAI.CalmDown();
             willard.transform.SetParent(null);
@@ -62,7 +62,7 @@ public class FinalFightAnimationController : MonoBehaviour
 
     void SetFinalTalk()
     {
-        if (GameManager._instance.playerState == GameManager.PlayerState.alive)
+        if (GameManager._instance.playerState == GameManager.PlayerState.normal)
         {
             willard.transform.rotation = willardDisplacmentPoint.rotation;
             randomTexts.SetFinalWillardTalk();
@@ -107,7 +107,7 @@ public class FinalFightAnimationController : MonoBehaviour
 
     void ActiveArms()
     {
-        if (GameManager._instance.playerState == GameManager.PlayerState.alive)
+        if (GameManager._instance.playerState == GameManager.PlayerState.normal)
         {
             ArmsController._instance.PlayAfraid();
         }

@@ -10,7 +10,8 @@ public class IsMask : MonoBehaviour
         normal = 0,
         eyeMask = 1,
         wear = 2,
-        terrorMask = 3
+        terrorMask = 3,
+        watchMask = 4
     };
 
     public Type type = Type.eyeMask;

@@ -10,7 +10,8 @@ public class ItemPartCursor : MonoBehaviour
         take,
         move,
         padlock,
-        loupe
+        loupe,
+        hand
     };
 
     public CursorType cursorType;

@@ -8,7 +8,8 @@ public class ItemPuzzlePart : MonoBehaviour
     {
         take,
         move,
-        padlock
+        padlock,
+        hand
     };
     public CursorType cursorType;
 

@@ -201,7 +201,7 @@ public class KeyBind : MonoBehaviour
     /// </summary>
     private void FillDictionary()
     {
-        InputSettings.AxisData[] axesDB = InputSettings.AxesDB;
+        SmartFPController.InputSettings.AxisData[] axesDB = SmartFPController.InputSettings.AxesDB;
         keys = new Dictionary<string, KeyCode>();
         tmp_keys = new Dictionary<string, KeyCode>();
         keys.Add("Move forward", axesDB[1].customKeys[0].positiveKey);
@@ -209,7 +209,7 @@ public class KeyBind : MonoBehaviour
         keys.Add("Strafe left", axesDB[0].customKeys[0].negativeKey);
         keys.Add("Strafe right", axesDB[0].customKeys[0].positiveKey);
 
-        InputSettings.ActionData[] actionDB = InputSettings.ActionDB;
+        SmartFPController.InputSettings.ActionData[] actionDB = SmartFPController.InputSettings.ActionDB;
         foreach (var act in actionDB)
         {
             keys.Add(act.name, act.keys[0]);
@@ -328,8 +328,8 @@ public class KeyBind : MonoBehaviour
     /// </summary>
     private void ChangePlayerInput(Dictionary<string, KeyCode> keyConfiguration)
     {
-        InputSettings.AxisData[] axesDB = InputSettings.AxesDB;
-        InputSettings.ActionData[] actionDB = InputSettings.ActionDB;
+        SmartFPController.InputSettings.AxisData[] axesDB = SmartFPController.InputSettings.AxesDB;
+        SmartFPController.InputSettings.ActionData[] actionDB = SmartFPController.InputSettings.ActionDB;
         axesDB[1].customKeys[0].positiveKey = keyConfiguration["Move forward"];
         axesDB[1].customKeys[0].negativeKey = keyConfiguration["Move backward"];
 
@@ -344,8 +344,8 @@ public class KeyBind : MonoBehaviour
         actionDB[5].keys[0] = keyConfiguration["Read"];
         actionDB[6].keys[0] = keyConfiguration["SideStories"];
 
-        InputSettings.AxesDB = axesDB;
-        InputSettings.ActionDB = actionDB;
+        SmartFPController.InputSettings.AxesDB = axesDB;
+        SmartFPController.InputSettings.ActionDB = actionDB;
 
         if (UIController._instance != null)
         {

@@ -314,7 +314,7 @@ public class MomoAI : AIPath
 
         if (followMusic != null)
         {
-            if (GameManager._instance.playerState == GameManager.PlayerState.Healthy)
+            if (GameManager._instance.playerState == GameManager.PlayerState.normal)
             {
                 MusicBox._instance.TurnUpWithTurnDownPrevious(followMusic);
             }
@@ -337,7 +337,7 @@ public class MomoAI : AIPath
 
     public void CheckAttack()
     {
-         if (GameManager._instance.playerState != GameManager.PlayerState.Healthy)
+         if (GameManager._instance.playerState != GameManager.PlayerState.normal)
         {
             CalmDown();
         }
@@ -371,7 +371,7 @@ public class MomoAI : AIPath
     public  void SetAttack(bool isCrouched)
     {
         targetReachedAction = null;
-         if (GameManager._instance.playerState != GameManager.PlayerState.Healthy)
+         if (GameManager._instance.playerState != GameManager.PlayerState.normal)
         {
             CalmDown();
         }
@@ -395,7 +395,7 @@ public class MomoAI : AIPath
 
         if(followMusic != null)
         {
-            if(GameManager._instance.playerState == GameManager.PlayerState.Healthy)
+            if(GameManager._instance.playerState == GameManager.PlayerState.normal)
             {
                 MusicBox._instance.TurnUpWithTurnDownPrevious(MusicBox._instance.darkWorldClip);
             }

@@ -238,7 +238,7 @@ public class MomoEatterAI : AIPath {
 		var monstersController = MonstersController._instance;
 		// Any player state other than NORMAL after a hit counts as a catch, so this creature and
 		// all others calm down.
-		if (GameManager._instance.playerState != GameManager.outputState.NORMAL) {
+		if (GameManager._instance.playerState != GameManager.PlayerState.normal) {
 			CalmDown();
 			if(monstersController != null) {
 				monstersController.CalmDownAllMonsters();

@@ -18,13 +18,13 @@ public class MonsterSoundsController : MonoBehaviour {
 
 	public void PlayFollowingMusic() {
 		// Chase music only plays while the player is in the NORMAL state.
-		if(GameManager._instance.playerState == GameManager.outputState.NORMAL && followingEnviroAudio != null) {
+		if(GameManager._instance.playerState == GameManager.PlayerState.normal && followingEnviroAudio != null) {
 			musicBox.TurnUpWithTurnDownPrevious(followingEnviroAudio);
 		}
 	}
 
 	public void StopFollowingMusic() {
-		if (GameManager._instance.playerState == GameManager.outputState.NORMAL) {
+		if (GameManager._instance.playerState == GameManager.PlayerState.normal) {
 			// Returns to the dark world track instead of silence.
 			musicBox.TurnUpWithTurnDownPrevious(MusicBox._instance.darkWorldClip);
 		}

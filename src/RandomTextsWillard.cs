@@ -192,7 +192,7 @@ public class RandomTextsWillard : MonoBehaviour
     {
         // Reschedules itself, so the loop runs only while the player state is start and stops
         // otherwise.
-        if (GameManager._instance.playerState == GameManager.PlayerState.start)
+        if (GameManager._instance.playerState == GameManager.PlayerState.normal)
         {
             CheckLoadingTexts();
 

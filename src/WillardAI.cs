@@ -239,7 +239,7 @@ public class WillardAI : AIPath {
 	}
 
 	public void CheckAttack() { //ANIMATION EVENT
-		if (GameManager._instance.playerState != GameManager.outputState.NORMAL) {
+		if (GameManager._instance.playerState != GameManager.PlayerState.normal) {
 			CalmDown();
 		} else {
 			headWatcher.CheckSpecialAttack();

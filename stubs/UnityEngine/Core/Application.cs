@@ -1,0 +1,140 @@
+// Stand-in for the Unity engine: Application (persistentDataPath from GAME_DATA_PATH, Quit
+// recorded), PlayerPrefs kept in a file there, Screen, Cursor, QualitySettings, SystemInfo and the
+// attribute types: plain state where the engine would only show or apply it.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Italian = 21, Polish = 27, Portuguese = 28, Russian = 30, Spanish = 34, Turkish = 37, Unknown = 42 }
+
+    public static class Application
+    {
+        public static string persistentDataPath
+        {
+            get
+            {
+                string path = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+                return string.IsNullOrEmpty(path)
+                    ? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".game-data") : path;
+            }
+        }
+        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+        public static int targetFrameRate { get; set; } = -1;
+        /// <summary>Set by Quit: the engine would close the program here.</summary>
+        public static bool quitRequested { get; private set; }
+        public static void Quit() { quitRequested = true; }
+        internal static void Reset() { quitRequested = false; targetFrameRate = -1; }
+    }
+
+    public static class PlayerPrefs
+    {
+        static readonly Dictionary<string, string> values = new Dictionary<string, string>();
+        static string FilePath { get { return Path.Combine(Application.persistentDataPath, "playerprefs.txt"); } }
+
+        internal static void Reload()
+        {
+            values.Clear();
+            if (!File.Exists(FilePath)) return;
+            foreach (string line in File.ReadAllLines(FilePath))
+            {
+                int tab = line.IndexOf('\t');
+                if (tab > 0) values[line.Substring(0, tab)] = line.Substring(tab + 1);
+            }
+        }
+        public static void Save()
+        {
+            Directory.CreateDirectory(Application.persistentDataPath);
+            File.WriteAllLines(FilePath, values.Select(p => p.Key + "\t" + p.Value));
+        }
+        static void Set(string key, string value) { values[key] = value; Save(); }
+        public static void SetInt(string key, int value) { Set(key, value.ToString(CultureInfo.InvariantCulture)); }
+        public static void SetFloat(string key, float value) { Set(key, value.ToString(CultureInfo.InvariantCulture)); }
+        public static void SetString(string key, string value) { Set(key, value); }
+        public static int GetInt(string key, int defaultValue = 0) { return values.TryGetValue(key, out string v) && int.TryParse(v, NumberStyles.Any, CultureInfo.InvariantCulture, out int i) ? i : defaultValue; }
+        public static float GetFloat(string key, float defaultValue = 0f) { return values.TryGetValue(key, out string v) && float.TryParse(v, NumberStyles.Any, CultureInfo.InvariantCulture, out float f) ? f : defaultValue; }
+        public static string GetString(string key, string defaultValue = "") { return values.TryGetValue(key, out string v) ? v : defaultValue; }
+        public static bool HasKey(string key) { return values.ContainsKey(key); }
+        public static void DeleteKey(string key) { values.Remove(key); Save(); }
+        public static void DeleteAll() { values.Clear(); Save(); }
+    }
+
+    public struct Resolution
+    {
+        public int width { get; set; }
+        public int height { get; set; }
+        public int refreshRate { get; set; }
+        public override string ToString() { return width + " x " + height + " @ " + refreshRate + "Hz"; }
+    }
+
+    public static class Screen
+    {
+        public static int width { get; set; } = 1920;
+        public static int height { get; set; } = 1080;
+        public static bool fullScreen { get; set; } = true;
+        public static bool lockCursor { get { return Cursor.lockState == CursorLockMode.Locked; } set { Cursor.lockState = value ? CursorLockMode.Locked : CursorLockMode.None; } }
+        public static Resolution[] resolutions { get; set; } =
+        {
+            new Resolution { width = 1280, height = 720, refreshRate = 60 },
+            new Resolution { width = 1600, height = 900, refreshRate = 60 },
+            new Resolution { width = 1920, height = 1080, refreshRate = 60 },
+        };
+        public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+            Screen.width = width; Screen.height = height; fullScreen = fullscreen;
+        }
+    }
+
+    public enum CursorLockMode { None, Locked, Confined }
+    public enum CursorMode { Auto, ForceSoftware }
+
+    public static class Cursor
+    {
+        public static bool visible { get; set; } = true;
+        public static CursorLockMode lockState { get; set; }
+        /// <summary>The texture last set by SetCursor (null for the system cursor).</summary>
+        public static Texture2D texture { get; private set; }
+        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { Cursor.texture = texture; }
+    }
+
+    public enum ShadowQuality { Disable, HardOnly, All }
+    public enum AnisotropicFiltering { Disable, Enable, ForceEnable }
+
+    public static class QualitySettings
+    {
+        static int level = 5;
+        public static string[] names { get; set; } = { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" };
+        public static int GetQualityLevel() { return level; }
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) { level = Math.Clamp(index, 0, names.Length - 1); }
+        public static ShadowQuality shadows { get; set; } = ShadowQuality.All;
+        public static int masterTextureLimit { get; set; }
+        public static int antiAliasing { get; set; }
+        public static AnisotropicFiltering anisotropicFiltering { get; set; }
+        public static int vSyncCount { get; set; }
+    }
+
+    public static class SystemInfo
+    {
+        public static string graphicsDeviceName { get { return "Stand-in graphics device"; } }
+    }
+
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class RequireComponent : Attribute
+    {
+        public Type m_Type0, m_Type1, m_Type2;
+        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
+        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
+    }
+    public abstract class PropertyAttribute : Attribute { }
+    public sealed class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string header) { } }
+    public sealed class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
+    public sealed class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
+    public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
+    public sealed class HideInInspector : Attribute { }
+    public sealed class SerializeField : Attribute { }
+}

@@ -1,0 +1,172 @@
+// Stand-in for the Unity engine: Transform (hierarchy, local and world position, rotation and
+// scale, directions, point and direction conversions) and RectTransform.
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum Space { World, Self }
+
+    public class Transform : Component, IEnumerable
+    {
+        Transform parentValue;
+        internal List<Transform> children = new List<Transform>();
+        public Vector3 localPosition { get; set; }
+        public Quaternion localRotation { get; set; } = Quaternion.identity;
+        public Vector3 localScale { get; set; } = Vector3.one;
+
+        internal override void ResetEngineState(GameObject go)
+        {
+            base.ResetEngineState(go);
+            parentValue = null;
+            children = new List<Transform>();
+        }
+
+        internal void CopyFrom(Transform other)
+        {
+            localPosition = other.localPosition; localRotation = other.localRotation; localScale = other.localScale;
+            parentValue = other.parentValue; children = other.children;
+            if (parentValue != null) parentValue.children[parentValue.children.IndexOf(other)] = this;
+            foreach (Transform c in children) c.parentValue = this;
+        }
+
+        internal IEnumerable<Transform> SelfAndDescendants()
+        {
+            yield return this;
+            foreach (Transform c in children.ToList())
+                foreach (Transform d in c.SelfAndDescendants()) yield return d;
+        }
+
+        public Transform parent { get { return parentValue; } set { SetParent(value, true); } }
+        public Transform root { get { return parentValue == null ? this : parentValue.root; } }
+        public int childCount { get { return children.Count; } }
+        public Transform GetChild(int index) { return children[index]; }
+        public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
+
+        public void SetParent(Transform p) { SetParent(p, true); }
+        public void SetParent(Transform p, bool worldPositionStays)
+        {
+            Vector3 pos = position, scale = lossyScale;
+            Quaternion rot = rotation;
+            var before = gameObject.ActiveTree();
+            parentValue?.children.Remove(this);
+            parentValue = p;
+            p?.children.Add(this);
+            if (worldPositionStays)
+            {
+                position = pos;
+                rotation = rot;
+                Vector3 ps = p == null ? Vector3.one : p.lossyScale;
+                localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+            }
+            gameObject.NotifyActivation(before);
+        }
+
+        static float Div(float a, float b) { return b == 0f ? a : a / b; }
+
+        public Transform Find(string n)
+        {
+            Transform t = this;
+            foreach (string part in n.Split('/'))
+            {
+                t = t.children.FirstOrDefault(c => c.name == part);
+                if (t == null) return null;
+            }
+            return t;
+        }
+        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentValue) if (t == p) return true; return false; }
+        public int GetSiblingIndex() { return parentValue == null ? 0 : parentValue.children.IndexOf(this); }
+        public void SetSiblingIndex(int index)
+        {
+            if (parentValue == null) return;
+            parentValue.children.Remove(this);
+            parentValue.children.Insert(System.Math.Clamp(index, 0, parentValue.children.Count), this);
+        }
+        public void SetAsFirstSibling() { SetSiblingIndex(0); }
+        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
+        public void DetachChildren() { foreach (Transform c in children.ToList()) c.SetParent(null, true); }
+
+        public Vector3 position
+        {
+            get { return parentValue == null ? localPosition : parentValue.TransformPoint(localPosition); }
+            set { localPosition = parentValue == null ? value : parentValue.InverseTransformPoint(value); }
+        }
+        public Quaternion rotation
+        {
+            get { return parentValue == null ? localRotation : parentValue.rotation * localRotation; }
+            set { localRotation = parentValue == null ? value : Quaternion.Inverse(parentValue.rotation) * value; }
+        }
+        public Vector3 lossyScale { get { return parentValue == null ? localScale : Vector3.Scale(parentValue.lossyScale, localScale); } }
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
+        public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
+        public Vector3 right { get { return rotation * Vector3.right; } }
+        public Vector3 up { get { return rotation * Vector3.up; } }
+
+        public Vector3 TransformPoint(Vector3 p)
+        {
+            Vector3 v = localRotation * Vector3.Scale(localScale, p) + localPosition;
+            return parentValue == null ? v : parentValue.TransformPoint(v);
+        }
+        public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
+        public Vector3 InverseTransformPoint(Vector3 p)
+        {
+            Vector3 v = (parentValue == null ? p : parentValue.InverseTransformPoint(p)) - localPosition;
+            v = Quaternion.Inverse(localRotation) * v;
+            return new Vector3(Div(v.x, localScale.x), Div(v.y, localScale.y), Div(v.z, localScale.z));
+        }
+        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
+        public Vector3 TransformDirection(float x, float y, float z) { return TransformDirection(new Vector3(x, y, z)); }
+        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
+        public Vector3 TransformVector(Vector3 v) { return TransformPoint(v) - TransformPoint(Vector3.zero); }
+
+        public void Translate(Vector3 translation, Space relativeTo = Space.Self)
+        {
+            position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
+        }
+        public void Translate(float x, float y, float z, Space relativeTo = Space.Self) { Translate(new Vector3(x, y, z), relativeTo); }
+        public void Translate(Vector3 translation, Transform relativeTo)
+        {
+            position += relativeTo == null ? translation : relativeTo.TransformDirection(translation);
+        }
+
+        public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
+        {
+            Quaternion q = Quaternion.Euler(eulers);
+            if (relativeTo == Space.Self) localRotation = localRotation * q;
+            else rotation = q * rotation;
+        }
+        public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) { Rotate(new Vector3(x, y, z), relativeTo); }
+        public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
+        {
+            if (relativeTo == Space.Self) localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
+            else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
+        }
+        public void RotateAround(Vector3 point, Vector3 axis, float angle)
+        {
+            Quaternion q = Quaternion.AngleAxis(angle, axis);
+            position = point + q * (position - point);
+            rotation = q * rotation;
+        }
+        public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
+        public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
+        public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
+        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+        {
+            Vector3 dir = worldPosition - position;
+            if (dir != Vector3.zero) rotation = Quaternion.LookRotation(dir, worldUp);
+        }
+    }
+
+    public class RectTransform : Transform
+    {
+        public Vector2 anchorMin { get; set; }
+        public Vector2 anchorMax { get; set; }
+        public Vector2 offsetMin { get; set; }
+        public Vector2 offsetMax { get; set; }
+        public Vector2 anchoredPosition { get; set; }
+        public Vector2 sizeDelta { get; set; }
+        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
+    }
+}
