@@ -1,6 +1,4 @@
-using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Audio;
 using UnityEngine.UI;
 
 /// <summary>
@@ -32,41 +30,9 @@ public class MenuScene
         gameCamera.AddComponent<SSAOPro>();
         gameCamera.SetActive(false);
 
-        settings = Add<SettingsManager>("Settings");
-        texts = Add<TextsDatabase>("Texts");
-        texts.interfaceXML = Resources.Load<TextAsset>("Xmls/Interface");
-        texts.settingsManager = settings;
-        texts.localizedTexts = new LocalizedText[0];
-        settings.txtsDB = texts;
-        settings.cameraPrefab = gameCamera;
-        settings.applyButton = Add<Button>("Apply", settings.transform).gameObject;
-        settings.graphicDeviceTextbox = Add<Text>("Graphic device", settings.transform);
-        settings.resolutionsListbox = Add<Dropdown>("Resolutions", settings.transform);
-        settings.qualitiesListbox = Add<Dropdown>("Quality", settings.transform);
-        settings.languagesListbox = Add<Dropdown>("Languages", settings.transform);
-        settings.vsyncListbox = Add<Dropdown>("VSync", settings.transform);
-        settings.shadowsSettingsList = Add<Dropdown>("Shadows", settings.transform);
-        settings.textureQualityList = Add<Dropdown>("Textures", settings.transform);
-        settings.ssaoList = Add<Dropdown>("SSAO", settings.transform);
-        settings.fullScreenToggle = Add<Toggle>("Full screen", settings.transform);
-        settings.showSubtitlesToggle = Add<Toggle>("Subtitles", settings.transform);
-        settings.invertX = Add<Toggle>("Invert X", settings.transform);
-        settings.invertY = Add<Toggle>("Invert Y", settings.transform);
-        settings.anisotropicFilteringToggle = Add<Toggle>("Anisotropic", settings.transform);
-        settings.antialiasingToggle = Add<Toggle>("Antialiasing", settings.transform);
-        settings.musicVolumeSlider = Add<Slider>("Music volume", settings.transform);
-        settings.SFXVolumeSlider = Add<Slider>("SFX volume", settings.transform);
-        settings.voiceVolumeSlider = Add<Slider>("Voice volume", settings.transform);
-        settings.lookAroundSpeedSlider = Add<Slider>("Look speed", settings.transform);
-        settings.brightnessSlider = Add<Slider>("Brightness", settings.transform);
-        settings.lookAroundSpeedSlider.maxValue = settings.brightnessSlider.maxValue = 5f;
-        settings.masterMixer = Resources.Load<AudioMixer>("Audio/Master");
-        settings.fpsLimiters = new List<int> { 30, 60, 75, 120, 144, 240 };
-        KeyBind keyBind = Add<KeyBind>("Controls panel", settings.transform);
-        keyBind.changingKeyWindow = Add<Transform>("Press a key", keyBind.transform).gameObject;
-        keyBind.applyButton = Add<Button>("Apply controls", keyBind.transform).gameObject;
-        keyBind.gameObject.SetActive(false);
-        settings.keyologyPanel = keyBind.gameObject;
+        var settingsPanel = new SettingsPanel(root.transform, gameCamera);
+        settings = settingsPanel.settings;
+        texts = settingsPanel.texts;
 
         menu = Add<MenuManager>("Menu");
         menu.settingsManager = settings;
@@ -117,9 +83,7 @@ public class MenuScene
 
     T Add<T>(string name, Transform parent = null) where T : Component
     {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent ?? root.transform, false);
-        return go.GetComponent<T>() ?? go.AddComponent<T>();
+        return Host.Add<T>(name, parent ?? root.transform);
     }
 
     PanelController Panel(string name)
