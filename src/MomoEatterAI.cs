@@ -236,7 +236,7 @@ public class MomoEatterAI : AIPath {
 
 	public void CheckAttack() { //ANIMATION EVENT
 		var monstersController = MonstersController._instance;
-		// Any player state other than NORMAL after a hit counts as a catch, so this creature and
+		// Any player state other than normal after a hit counts as a catch, so this creature and
 		// all others calm down.
 		if (GameManager._instance.playerState != GameManager.PlayerState.normal) {
 			CalmDown();

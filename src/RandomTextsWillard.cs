@@ -190,7 +190,7 @@ public class RandomTextsWillard : MonoBehaviour
     //Start random texts
     public void StartTexts()
     {
-        // Reschedules itself, so the loop runs only while the player state is start and stops
+        // Reschedules itself, so the loop runs only while the player state is normal and stops
         // otherwise.
         if (GameManager._instance.playerState == GameManager.PlayerState.normal)
         {

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: Collider, BoxCollider, SphereCollider, CapsuleCollider and
-// Collision. A collider is a box, sphere or capsule placed by its transform (position, rotation, lossyScale).
+// Stand-in for the Unity engine: Collider, BoxCollider, SphereCollider and Collision.
+// A collider is a box or sphere placed by its transform (position, rotation, lossyScale).
 using System;
 
 namespace UnityEngine
@@ -100,42 +100,6 @@ namespace UnityEngine
         }
         internal override float DistanceTo(Vector3 p) { return Math.Max((p - transform.TransformPoint(center)).magnitude - WorldRadius(), 0f); }
         internal override Bounds WorldBounds() { return new Bounds(transform.TransformPoint(center), Vector3.one * (2f * WorldRadius())); }
-    }
-
-    public class CapsuleCollider : Collider
-    {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
-        public float height { get; set; } = 2f;
-        // The axis of the capsule: 0 = X, 1 = Y, 2 = Z (local).
-        public int direction { get; set; } = 1;
-
-        void Segment(out Vector3 a, out Vector3 b, out float r)
-        {
-            Vector3 s = transform.lossyScale;
-            Vector3 axis = direction == 0 ? Vector3.right : direction == 2 ? Vector3.forward : Vector3.up;
-            float along = direction == 0 ? Math.Abs(s.x) : direction == 2 ? Math.Abs(s.z) : Math.Abs(s.y);
-            r = Math.Abs(radius) * (direction == 0 ? MaxAbs(s.y, s.z) : direction == 2 ? MaxAbs(s.x, s.y) : MaxAbs(s.x, s.z));
-            float half = Math.Max(height * along * 0.5f - r, 0f);
-            Vector3 c = transform.TransformPoint(center), w = transform.rotation * axis * half;
-            a = c - w; b = c + w;
-        }
-
-        internal override bool Cast(Vector3 o, Vector3 d, float inflate, out float t, out Vector3 normal)
-        {
-            Segment(out Vector3 a, out Vector3 b, out float r);
-            return Shapes.RayCapsule(o, d, a, b, r + inflate, out t, out normal);
-        }
-        internal override float DistanceTo(Vector3 p)
-        {
-            Segment(out Vector3 a, out Vector3 b, out float r);
-            return Math.Max(Shapes.SegmentDistance(p, a, b) - r, 0f);
-        }
-        internal override Bounds WorldBounds()
-        {
-            Segment(out Vector3 a, out Vector3 b, out float r);
-            return Shapes.CapsuleBounds(a, b, r);
-        }
     }
 
     // Collision data for OnCollision* messages (the stand-in does not send them: no dynamics).

@@ -2,6 +2,7 @@
 // src/TalvoRia/SafeRemoveComponent/Dependencies.cs names (empty; they never hit anything).
 namespace UnityEngine
 {
+    public class CapsuleCollider : Collider { }
     public class MeshCollider : Collider { }
     public class TerrainCollider : Collider { }
     public class WheelCollider : Collider { }
