@@ -191,11 +191,11 @@ namespace UnityEngine
     /// <summary>Finds and calls the engine's messages by name, on any access level.</summary>
     internal static class Messages
     {
-        static readonly Dictionary<Tuple<Type, string, int>, MethodInfo> cache = new Dictionary<Tuple<Type, string, int>, MethodInfo>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> cache = new Dictionary<(Type, string, int), MethodInfo>();
 
         internal static MethodInfo Find(Type type, string name, int args)
         {
-            var key = Tuple.Create(type, name, args);
+            var key = (type, name, args);
             if (cache.TryGetValue(key, out MethodInfo m)) return m;
             for (Type t = type; t != null && m == null; t = t.BaseType)
                 m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)

@@ -44,6 +44,10 @@ namespace UnityEngine
             if (dataPath != null) Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
             Directory.CreateDirectory(Application.persistentDataPath);
             Application.Reset();
+            Screen.Reset();
+            QualitySettings.Reset();
+            // A new run: the package's static key tables start from their defaults again.
+            SmartFPController.InputSettings.RestoreDefaults();
             AudioListener.Reset();
             RenderSettings.Reset();
             PlayerPrefs.Reload();
@@ -69,8 +73,9 @@ namespace UnityEngine
 
         static void SendAll(string message)
         {
-            foreach (Component c in Running())
-                if (c.Runs && c is MonoBehaviour && Messages.Has(c, message)) Safely(() => Messages.Send(c, message));
+            foreach (GameObject go in SceneObjects())
+                foreach (Component c in go.components.ToArray())
+                    if (c is MonoBehaviour && Messages.Has(c, message) && c.Runs) Safely(() => Messages.Send(c, message));
         }
 
         /// <summary>Runs one frame of FrameTime seconds.</summary>
