@@ -87,6 +87,7 @@ namespace UnityEngine
         {
             Screen.width = width; Screen.height = height; fullScreen = fullscreen;
         }
+        internal static void Reset() { width = 1920; height = 1080; fullScreen = true; }
     }
 
     public enum CursorLockMode { None, Locked, Confined }
@@ -115,6 +116,11 @@ namespace UnityEngine
         public static int antiAliasing { get; set; }
         public static AnisotropicFiltering anisotropicFiltering { get; set; }
         public static int vSyncCount { get; set; }
+        internal static void Reset()
+        {
+            level = 5; shadows = ShadowQuality.All; masterTextureLimit = antiAliasing = vSyncCount = 0;
+            anisotropicFiltering = AnisotropicFiltering.Disable;
+        }
     }
 
     public static class SystemInfo
