@@ -99,6 +99,8 @@ public class LevelScene
 
         gameManager = Add<AudioSource>("Game manager").gameObject.AddComponent<GameManager>();
         gameManager.player = body.transform;
+        // Saved in the level scenes (hidden in the Inspector); only IsAmanda turns the Tab journal off.
+        gameManager.canOpenHistoryPanel = true;
 
         cameraControll = Add<CameraControll>("Camera controll");
         cameraControll.mainCamera = cameraControll.mainCam = camera;

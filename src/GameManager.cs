@@ -284,13 +284,13 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Requires an existing save file, because currentLevel is copied from the loaded one. Lists
-    /// are stored by reference, not copied.
+    /// currentLevel is copied from the existing save file, if any. Lists are stored by reference,
+    /// not copied.
     /// </summary>
     public void SaveGameDataByCheckpoint(int checkpointId)
     {
         GameSaveFile gsf = new GameSaveFile();
-        GameSaveFile _load = gameSave.Load();
+        GameSaveFile _load = gameSave.FileExsist() ? gameSave.Load() : new GameSaveFile();
         gsf.currentLevel = _load.currentLevel;
         gsf.CollectedItems = itemsDB.collectedItems;
         gsf.OwnedItems = itemsDB.ownedItems;
