@@ -111,6 +111,7 @@ public class KeyBind : MonoBehaviour
                 if (e.keyCode == KeyCode.Escape)
                 {
                     ToggleChangingKeyWindow(false);
+                    currentKey = null;
                     return;
                 }
                 SetKey(e.keyCode);

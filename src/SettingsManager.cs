@@ -662,9 +662,9 @@ public class SettingsManager : MonoBehaviour
 
         settings.ScreenWidth = width;
 
-        // The quality dropdown index is also the index into qualitiesNames, which holds translated
-        // texts. This stored name is later looked up in QualitySettings.names.
-        settings.GameQuality = qualitiesNames[qualitiesListbox.value];
+        // The quality dropdown index is the quality level; its engine name is stored, as
+        // GetQualityLevel looks it up in QualitySettings.names.
+        settings.GameQuality = QualitySettings.names[qualitiesListbox.value];
 
         settings.SavedLanguage = languages[languagesListbox.value];
 

@@ -74,7 +74,8 @@ namespace UnityEngine
         }
 
         public void SetTrigger(string name) { bools[name] = true; Triggers.Add(name); }
-        public void ResetTrigger(string name) { bools[name] = false; }
+        // Unity only warns of a parameter it does not have, a null name included.
+        public void ResetTrigger(string name) { if (name != null) bools[name] = false; }
         public void SetBool(string name, bool value) { bools[name] = value; }
         public bool GetBool(string name) { return bools.TryGetValue(name, out bool v) && v; }
         public void SetFloat(string name, float value) { floats[name] = value; }
