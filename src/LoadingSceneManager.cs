@@ -201,6 +201,7 @@ public class LoadingSceneManager : MonoBehaviour
         // panelTexts so it fades out with the panel.
         btnContinue.GetComponent<Button>().interactable = false;
         panelTexts.Add(btnContinue.GetComponent<Text>());
+        showButton = false;
         allowLoadLevel = true;
         SetAction(0f, panelTexts, panelImages);
     }

@@ -93,7 +93,7 @@ public class MenuCameraController : MonoBehaviour {
     } 
 
     public void MoveCameraToCreditsView() {
-        StartLerping(optionsTarget);
+        StartLerping(creditsTarget);
         if (menuPanelController.visible) {
             menuPanelController.HidePanel();
         }
