@@ -215,7 +215,7 @@ public class SettingsTests : GameTest
         GameLoop.Run(2f);
         SettingsPanel panel = level.settings;
         Assert.True(panel.settings.gameObject.activeInHierarchy);
-        Text applyLabel = panel.applyButton.GetComponentInChildren<Text>();
+        Text applyLabel = panel.applyButton.GetComponentInChildren<Text>(true);
         Assert.Equal("Apply", applyLabel.text);
         panel.settings.languagesListbox.value = 1;
         panel.applyButton.onClick.Invoke();

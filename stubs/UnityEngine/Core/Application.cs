@@ -107,8 +107,9 @@ namespace UnityEngine
 
     public static class QualitySettings
     {
-        static int level = 5;
-        public static string[] names { get; set; } = { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" };
+        // The game's project settings: three levels, the highest first, as its settings screen lists them.
+        static int level;
+        public static string[] names { get; set; } = { "High", "Medium", "Low" };
         public static int GetQualityLevel() { return level; }
         public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) { level = Math.Clamp(index, 0, names.Length - 1); }
         public static ShadowQuality shadows { get; set; } = ShadowQuality.All;
@@ -118,7 +119,7 @@ namespace UnityEngine
         public static int vSyncCount { get; set; }
         internal static void Reset()
         {
-            level = 5; shadows = ShadowQuality.All; masterTextureLimit = antiAliasing = vSyncCount = 0;
+            level = 0; shadows = ShadowQuality.All; masterTextureLimit = antiAliasing = vSyncCount = 0;
             anisotropicFiltering = AnisotropicFiltering.Disable;
         }
     }
