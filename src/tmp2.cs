@@ -14,7 +14,7 @@ public class tmp2 : MonoBehaviour
 
     void Update()
     {
-        Vector3 t = new Vector3(transform.position.x, transform.position.y, target.position.z);
+        Vector3 t = new Vector3(target.position.x, transform.position.y, target.position.z);
         transform.LookAt(t);
     }
 }
