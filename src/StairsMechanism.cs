@@ -68,8 +68,7 @@ public class StairsMechanism : MonoBehaviour
             int currentId = -1;
             foreach (var button in buttons)
             {
-                // Any mismatch resets the result to -1, so the floor's state is left unchanged
-                // instead of being removed.
+                // Any mismatch resets the result to -1, and the floor is then not solved.
                 if (currentId != -1 && currentId != button.positionNumber)
                 {
                     currentId = -1;
@@ -91,6 +90,10 @@ public class StairsMechanism : MonoBehaviour
                 {
                     stairsPuzzleController.RemoveSolution(floorId);
                 }
+            }
+            else
+            {
+                stairsPuzzleController.RemoveSolution(floorId);
             }
         }
     }
