@@ -25,6 +25,7 @@ namespace UnityEngine
         static readonly HashSet<MonoBehaviour> tracked = new HashSet<MonoBehaviour>();
         static readonly List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
         static float fixedTime;
+        static Collider mouseOver;
 
         /// <summary>Exceptions thrown by the game's messages during Step, as the engine logs them.</summary>
         public static readonly List<Exception> Errors = new List<Exception>();
@@ -38,6 +39,7 @@ namespace UnityEngine
             objects.Clear(); tracked.Clear(); pendingDestroy.Clear(); Errors.Clear();
             SceneLoaded = null;
             fixedTime = 0f;
+            mouseOver = null;
             Time.Reset();
             Input.Reset();
             Random.InitState(0);
@@ -94,6 +96,7 @@ namespace UnityEngine
                 RunCoroutines(Phase.Fixed);
                 Time.InFixedStep(false);
             }
+            SendMouseEvents();
             SendAll("Update");
             RunInvokes();
             RunCoroutines(Phase.Update);
@@ -119,6 +122,28 @@ namespace UnityEngine
                 SceneLoaded?.Invoke(loaded);
             }
             Input.EndFrame();
+        }
+
+        // Unity's mouse events: the scripts of the collider under the mouse (a ray from the main
+        // camera through Input.mousePosition) get OnMouseEnter, OnMouseExit and OnMouseDown.
+        static void SendMouseEvents()
+        {
+            Camera cam = Camera.main;
+            RaycastHit hit;
+            Collider over = cam != null && Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out hit) ? hit.collider : null;
+            if (over != mouseOver)
+            {
+                if (mouseOver != null) SendTo(mouseOver, "OnMouseExit");
+                if (over != null) SendTo(over, "OnMouseEnter");
+                mouseOver = over;
+            }
+            if (over != null && Input.GetMouseButtonDown(0)) SendTo(over, "OnMouseDown");
+        }
+
+        static void SendTo(Collider collider, string message)
+        {
+            foreach (Component c in collider.gameObject.components.ToList())
+                if (c.Runs && c is MonoBehaviour && Messages.Has(c, message)) Safely(() => Messages.Send(c, message));
         }
 
         /// <summary>Steps frames until the given seconds of unscaled time have passed.</summary>
