@@ -57,6 +57,9 @@ public class LevelScene
         // The player; FirstPersonController brings its CharacterController, head bob and footsteps.
         GameObject body = Add<SmartInputManager>("Player").gameObject;
         body.tag = "Player";
+        // Ignore Raycast: the game's sight lines to the camera (Madness, ImpaledStatueEvent,
+        // ColumnGuyEvent: Linecast with the default layers) pass through the player's own capsule.
+        body.layer = 2;
         fpc = body.AddComponent<FirstPersonController>();
         fpc.cameraOffset = new Vector3(0f, -0.3f, 0f);   // eyes at 1.7 m on the 2 m capsule
         controller = body.GetComponent<CharacterController>();

@@ -68,8 +68,7 @@ public class CribEvent : MonoBehaviour
             }
         }
         
-        // followHead is never set to true in this class, so this camera turn only runs if other
-        // code sets it.
+        // From EndCameraRotation until StopMoving the camera turns toward targetQ.
         if(followHead)
         {
             float timeSinceStarted = Time.time - timeStartedLerping_RotateCamera2;
@@ -90,7 +89,7 @@ public class CribEvent : MonoBehaviour
         // The target faces 270 degrees in world yaw.
         q.eulerAngles = new Vector3(0, 270, 0);
         targetQ = q;
-
+        followHead = true;
 
         Invoke("StopMoving", 3f);
 

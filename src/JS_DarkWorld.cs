@@ -47,9 +47,8 @@ public class JS_DarkWorld : MonoBehaviour {
 
     IEnumerator LoadAssets () {
         foreach (Transform t in world_Parts) {
-            // Every child goes to worldPart1's original spot, not its own old position, since the
-            // offset is taken off the shifted parent.
-            t.position = new Vector3(worldPart1.position.x, worldPart1.position.y - y, worldPart1.position.z - z);
+            // Each child goes back by the offset its part was shifted by in Start.
+            t.position = new Vector3(t.position.x, t.position.y - y, t.position.z - z);
             // The tiny wait still yields at least one frame, spreading the placement over as many
             // frames as there are children.
             yield return new WaitForSeconds(seconds);
