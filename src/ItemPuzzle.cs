@@ -41,7 +41,8 @@ public class ItemPuzzle : MonoBehaviour
         {
             foreach(ItemPartAnimation ipa in itemPartsAnimation)
             {
-                ipa.MoveToTargetTransform();
+                // Despite its name, MoveToStartPos opens: it goes to the offset pose.
+                ipa.MoveToStartPos();
             }
 
             foreach (ItemPuzzlePart ipp in itemsPuzzleParts)

@@ -72,7 +72,11 @@ public class RayController : MonoBehaviour
         if (col.tag == "Item")
         {
             cursor.SetHandTakeCursor();
-            if (click) col.GetComponent<Item>().HitItem();
+            if (click)
+            {
+                PickUp(col.transform);
+                col.GetComponent<Item>().HitItem();
+            }
         }
         else if (col.tag == "Door")
         {
@@ -140,7 +144,11 @@ public class RayController : MonoBehaviour
         else if (book != null && book.type == BookElement.Type.cover)
         {
             cursor.SetHandTakeCursor();
-            if (click) book.Hitted();
+            if (click)
+            {
+                PickUp(col.transform);
+                book.Hitted();
+            }
         }
         else
         {
@@ -148,6 +156,19 @@ public class RayController : MonoBehaviour
         }
 
         return true;
+    }
+
+    /// <summary>
+    /// Gives ItemsController the pose that put-down returns the item to, and locks the player
+    /// while it is viewed; ItemsController unlocks on take or put-down.
+    /// </summary>
+    private void PickUp(Transform picked)
+    {
+        ItemsController._instance.SavedPosition = picked.position;
+        ItemsController._instance.SavedRotation = picked.rotation;
+        CursorController._instance.EnabledCursor(false);
+        CameraControll._instance.EnabledFPC(false);
+        CameraControll._instance.EnabledCameraLooking(false);
     }
 
     private void HitDoor(Collider col)
