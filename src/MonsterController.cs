@@ -126,5 +126,11 @@ public class MonsterController : MonoBehaviour
 
     public void ChangeCheckpoint()
     {
+        // Patrols only while searching; the chase keeps the target on the player.
+        if (searchPlayer && checkPoints.Length != 0)
+        {
+            mineBotAi.target.position = checkPoints[currentCheckpoint].transform.position;
+            currentCheckpoint = (currentCheckpoint + 1) % checkPoints.Length;
+        }
     }
 }

@@ -95,6 +95,8 @@ public class MonsterController2 : MonoBehaviour
 
     private void Update()
     {
+        CountTime();
+
         if (canSee)
         {
             distance = Vector3.Distance(monsterCam.transform.position, target1.position);
@@ -103,9 +105,9 @@ public class MonsterController2 : MonoBehaviour
             // Within 4 units the monster attacks whether or not it can see the player.
             if (distance > 4)
             {
-                // x and y come out in viewport units. z is the distance in front of the camera, so
-                // the z check rejects points behind it.
-                Vector3 screenPos = monsterCam.WorldToViewportPoint(threeDPos);
+                // x and y come out in pixels. z is the distance in front of the camera, so the z
+                // check rejects points behind it.
+                Vector3 screenPos = monsterCam.WorldToScreenPoint(threeDPos);
                 if (screenPos.x > _screenPosXCon && screenPos.x < monsterCam.pixelWidth && screenPos.y > _screenPosYCon && screenPos.y < monsterCam.pixelHeight && screenPos.z > _screenPosZCon)
                 {
                     // Any collider on the line between target1 and the camera blocks sight.

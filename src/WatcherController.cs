@@ -194,7 +194,7 @@ public class WatcherController : MonoBehaviour {
 			} 
 			else 
 			{
-				caughtOnDragging = true;
+				caughtOnDragging = false;
 			}
 		}
 	}

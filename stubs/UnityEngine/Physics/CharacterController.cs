@@ -5,7 +5,8 @@
 // (raised by stepOffset), middle and top against solid colliders (not triggers, not the controller's
 // own hierarchy), stops at the first wall (flag Sides) and slides once along it. The vertical part
 // is swept down from stepOffset above the feet, so the controller stands on (and steps up onto) the
-// highest collider under it (flag Below), or up against a ceiling (flag Above). Where no collider
+// highest collider under it (flag Below), or up against a ceiling (flag Above); a capsule sunk into
+// the ground deeper than stepOffset is first lifted onto it (overlap recovery). Where no collider
 // lies anywhere below the controller, the ground is the plane y = 0 (for a controller whose feet are
 // at or above it). Box corners count as their faces grown by the capsule radius.
 // OnControllerColliderHit is sent for each collider touched.
@@ -113,6 +114,13 @@ namespace UnityEngine
             }
             else
             {
+                // Unity's overlap recovery: a capsule sunk into the ground deeper than stepOffset
+                // (its height grown about a fixed centre) is first lifted onto it.
+                if (Sweep(c, Vector3.down, r, Math.Max(c.y - bottom - r, 0f), out RaycastHit under))
+                {
+                    float lift = c.y - under.distance - r - bottom;
+                    if (lift > step) { c.y += lift; bottom += lift; }
+                }
                 Vector3 from = new Vector3(c.x, bottom + r + step, c.z);
                 if (Sweep(from, Vector3.down, r, step - dy + Skin, out RaycastHit h))
                 {
