@@ -16,24 +16,6 @@ public class AmbienceTests : GameTest
         GameLoop.Run(2.5f);
     }
 
-    /// <summary>A trigger zone ahead of the player's start, asleep until the test has set its fields.</summary>
-    static T Zone<T>(string name, float z = 2f) where T : Component
-    {
-        BoxCollider box = Host.Add<BoxCollider>(name, null);
-        box.gameObject.SetActive(false);
-        box.isTrigger = true;
-        box.size = new Vector3(2f, 2f, 1f);
-        box.transform.position = new Vector3(0f, 1f, z);
-        return box.gameObject.AddComponent<T>();
-    }
-
-    static void Walk(float seconds)
-    {
-        GameLoop.Press(KeyCode.W);
-        GameLoop.Run(seconds);
-        GameLoop.Release(KeyCode.W);
-    }
-
     static GameObject Hidden(string name)
     {
         GameObject go = Host.Add<Transform>(name, null).gameObject;

@@ -17,6 +17,30 @@ public abstract class GameTest : IDisposable
         GameLoop.Reset(dataPath);
     }
 
+    /// <summary>A trigger zone ahead of the player's start, asleep until the test has set its fields.</summary>
+    protected static T Zone<T>(string name, float z = 2f) where T : Component
+    {
+        BoxCollider box = Host.Add<BoxCollider>(name, null);
+        box.gameObject.SetActive(false);
+        box.isTrigger = true;
+        box.size = new Vector3(2f, 2f, 1f);
+        box.transform.position = new Vector3(0f, 1f, z);
+        return box.gameObject.AddComponent<T>();
+    }
+
+    protected static void Walk(float seconds)
+    {
+        GameLoop.Press(KeyCode.W);
+        GameLoop.Run(seconds);
+        GameLoop.Release(KeyCode.W);
+    }
+
+    /// <summary>The left mouse button, pressed for one frame.</summary>
+    protected static void Click()
+    {
+        GameLoop.Tap(KeyCode.Mouse0);
+    }
+
     public void Dispose()
     {
         Assert.Empty(GameLoop.Errors);

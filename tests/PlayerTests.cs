@@ -527,13 +527,6 @@ public class PlayerTests : GameTest
         return loader;
     }
 
-    static void Click()
-    {
-        GameLoop.PressMouse(0);
-        GameLoop.Step();
-        GameLoop.ReleaseMouse(0);
-    }
-
     [Fact]
     public void APortalTakesThePlayerToTheDarkWorldAndAnotherBringsThemBack()
     {

@@ -19,14 +19,6 @@ public class RayTests : GameTest
         return component;
     }
 
-    void Click()
-    {
-        GameLoop.PressMouse(0);
-        GameLoop.Step();
-        GameLoop.ReleaseMouse(0);
-        GameLoop.Step();
-    }
-
     Sprite CursorShown { get { return level.cursor.cursorImg.sprite; } }
 
     [Fact]

@@ -13,24 +13,6 @@ public class StoryTests : GameTest
         GameLoop.Run(2.5f);
     }
 
-    /// <summary>A trigger zone 2 m ahead of the player's start, asleep until the test has set its fields.</summary>
-    static T Zone<T>(string name, float z = 2f) where T : Component
-    {
-        BoxCollider box = Host.Add<BoxCollider>(name, null);
-        box.gameObject.SetActive(false);
-        box.isTrigger = true;
-        box.size = new Vector3(2f, 2f, 1f);
-        box.transform.position = new Vector3(0f, 1f, z);
-        return box.gameObject.AddComponent<T>();
-    }
-
-    static void Walk(float seconds)
-    {
-        GameLoop.Press(KeyCode.W);
-        GameLoop.Run(seconds);
-        GameLoop.Release(KeyCode.W);
-    }
-
     static void Near(Vector3 expected, Vector3 actual, float within = 0.01f)
     {
         Assert.True(Vector3.Distance(expected, actual) < within, string.Format("{0:F3} {1:F3} {2:F3} expected, {3:F3} {4:F3} {5:F3} found", expected.x, expected.y, expected.z, actual.x, actual.y, actual.z));
