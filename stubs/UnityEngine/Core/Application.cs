@@ -2,10 +2,7 @@
 // recorded), PlayerPrefs kept in a file there, Screen, Cursor, QualitySettings, SystemInfo and the
 // attribute types: plain state where the engine would only show or apply it.
 using System;
-using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -30,36 +27,10 @@ namespace UnityEngine
         internal static void Reset() { quitRequested = false; targetFrameRate = -1; }
     }
 
+    /// <summary>Kept in a file in persistentDataPath; the game only ever clears it.</summary>
     public static class PlayerPrefs
     {
-        static readonly Dictionary<string, string> values = new Dictionary<string, string>();
-        static string FilePath { get { return Path.Combine(Application.persistentDataPath, "playerprefs.txt"); } }
-
-        internal static void Reload()
-        {
-            values.Clear();
-            if (!File.Exists(FilePath)) return;
-            foreach (string line in File.ReadAllLines(FilePath))
-            {
-                int tab = line.IndexOf('\t');
-                if (tab > 0) values[line.Substring(0, tab)] = line.Substring(tab + 1);
-            }
-        }
-        public static void Save()
-        {
-            Directory.CreateDirectory(Application.persistentDataPath);
-            File.WriteAllLines(FilePath, values.Select(p => p.Key + "\t" + p.Value));
-        }
-        static void Set(string key, string value) { values[key] = value; Save(); }
-        public static void SetInt(string key, int value) { Set(key, value.ToString(CultureInfo.InvariantCulture)); }
-        public static void SetFloat(string key, float value) { Set(key, value.ToString(CultureInfo.InvariantCulture)); }
-        public static void SetString(string key, string value) { Set(key, value); }
-        public static int GetInt(string key, int defaultValue = 0) { return values.TryGetValue(key, out string v) && int.TryParse(v, NumberStyles.Any, CultureInfo.InvariantCulture, out int i) ? i : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0f) { return values.TryGetValue(key, out string v) && float.TryParse(v, NumberStyles.Any, CultureInfo.InvariantCulture, out float f) ? f : defaultValue; }
-        public static string GetString(string key, string defaultValue = "") { return values.TryGetValue(key, out string v) ? v : defaultValue; }
-        public static bool HasKey(string key) { return values.ContainsKey(key); }
-        public static void DeleteKey(string key) { values.Remove(key); Save(); }
-        public static void DeleteAll() { values.Clear(); Save(); }
+        public static void DeleteAll() { File.Delete(Path.Combine(Application.persistentDataPath, "playerprefs.txt")); }
     }
 
     public struct Resolution

@@ -52,7 +52,6 @@ namespace UnityEngine
             SmartFPController.InputSettings.RestoreDefaults();
             AudioListener.Reset();
             RenderSettings.Reset();
-            PlayerPrefs.Reload();
             SceneManager.Reset(sceneName);
         }
 

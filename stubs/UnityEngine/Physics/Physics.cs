@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Physics queries (Raycast, RaycastAll, Linecast, SphereCast,
+// Stand-in for the Unity engine: Physics queries (Raycast, Linecast, SphereCast,
 // OverlapSphere) against the enabled colliders of active objects, RaycastHit, and the trigger
 // messages (OnTriggerEnter/Stay/Exit) that Simulate sends once per fixed step.
 using System;
@@ -49,12 +49,6 @@ namespace UnityEngine
             int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
             return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
-        }
-
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity,
-            int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return Hits(ray.origin, ray.direction, 0f, maxDistance, Filter(layerMask, queryTriggerInteraction)).ToArray();
         }
 
         public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers,
