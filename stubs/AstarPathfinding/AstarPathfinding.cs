@@ -24,8 +24,6 @@ public class AIPath : MonoBehaviour
     protected Transform tr;
     protected bool targetReached;
 
-    public bool TargetReached { get { return targetReached; } }
-
     protected virtual void Start() { tr = transform; SearchPath(); }
 
     /// <summary>A new path to the current target: the next arrival calls OnTargetReached again.</summary>

@@ -1,11 +1,11 @@
-// Stand-in for the Eppy package: Tuple with two or three items and Tuple.Create.
+// Stand-in for the Eppy package: Tuple with two or three items and Tuple.Create (of a pair the game
+// reads only the first item).
 namespace Eppy
 {
     public class Tuple<T1, T2>
     {
         public T1 Item1 { get; set; }
-        public T2 Item2 { get; set; }
-        public Tuple(T1 item1, T2 item2) { Item1 = item1; Item2 = item2; }
+        public Tuple(T1 item1, T2 item2) { Item1 = item1; }
     }
 
     public class Tuple<T1, T2, T3>

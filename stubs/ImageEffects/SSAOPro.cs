@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class SSAOPro : MonoBehaviour
 {
-    public enum SampleCount { VeryLow, Low, Medium, High, Ultra }
+    public enum SampleCount { Low = 1, Medium, High }
 
     public SampleCount Samples = SampleCount.Medium;
 }

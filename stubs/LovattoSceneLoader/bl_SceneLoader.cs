@@ -16,14 +16,12 @@ public class bl_SceneLoader : MonoBehaviour
     public SceneSkipType SkipType = SceneSkipType.Button;
     /// <summary>The background load that LoadLevel started, or null.</summary>
     public AsyncOperation asyncOperation;
-    public string loadingLevel;
 
     /// <summary>The scene is loaded and waits for the continue button (or key).</summary>
     public bool CanSkip { get { return asyncOperation != null && !asyncOperation.allowSceneActivation && asyncOperation.progress >= 0.9f; } }
 
     public void LoadLevel(string level)
     {
-        loadingLevel = level;
         asyncOperation = SceneManager.LoadSceneAsync(level);
         asyncOperation.allowSceneActivation = SkipType == SceneSkipType.Instant || SkipType == SceneSkipType.InstantComplete;
     }

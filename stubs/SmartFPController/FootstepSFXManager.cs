@@ -1,5 +1,5 @@
-// Stand-in for the SmartFPController package: the footstep sound interface and manager (plays
-// step and landing clips through its AudioSource, quieter while crouched) and ILadder.
+// Stand-in for the SmartFPController package: the footstep sound interface and manager (plays its
+// AudioSource for a step or a landing, quieter while crouched) and ILadder.
 using UnityEngine;
 
 namespace SmartFPController
@@ -15,12 +15,9 @@ namespace SmartFPController
     [RequireComponent(typeof(AudioSource))]
     public class FootstepSFXManager : MonoBehaviour, IFootstepSFXManager
     {
-        public AudioClip[] footstepSounds = new AudioClip[0];
-        public AudioClip landingSound;
         public float volume = 1f;
         public float crouchVolume = 0.4f;
 
-        int lastStep = -1;
         AudioSource source;
         AudioSource Source { get { if (source == null) source = GetComponent<AudioSource>(); return source; } }
 
@@ -29,29 +26,15 @@ namespace SmartFPController
             if (Source != null) Source.volume = crouched ? volume * crouchVolume : volume;
         }
 
-        public void PlayFootStepSound(RaycastHit hit)
-        {
-            AudioClip clip = null;
-            if (footstepSounds != null && footstepSounds.Length > 0)
-            {
-                // The clips take turns (the package picks at random; this keeps the game's random
-                // numbers untouched).
-                lastStep = (lastStep + 1) % footstepSounds.Length;
-                clip = footstepSounds[lastStep];
-            }
-            Play(clip);
-        }
+        // The package picks a step or landing clip from its own lists; the game sets none, so the
+        // source plays the clip it has.
+        public void PlayFootStepSound(RaycastHit hit) { Play(); }
 
-        public void PlayLandingSound(RaycastHit hit)
-        {
-            Play(landingSound != null ? landingSound : footstepSounds != null && footstepSounds.Length > 0 ? footstepSounds[0] : null);
-        }
+        public void PlayLandingSound(RaycastHit hit) { Play(); }
 
-        void Play(AudioClip clip)
+        void Play()
         {
-            if (Source == null) return;
-            if (clip != null) Source.clip = clip;
-            Source.Play();
+            if (Source != null) Source.Play();
         }
     }
 }

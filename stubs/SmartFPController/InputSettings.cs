@@ -11,7 +11,6 @@ namespace SmartFPController
         public class AxisKeys
         {
             public KeyCode positiveKey, negativeKey;
-            public AxisKeys() { }
             public AxisKeys(KeyCode positive, KeyCode negative) { positiveKey = positive; negativeKey = negative; }
         }
 
@@ -21,7 +20,6 @@ namespace SmartFPController
         {
             public string name;
             public AxisKeys[] customKeys = new AxisKeys[0];
-            public AxisData() { }
             public AxisData(string name, params AxisKeys[] customKeys) { this.name = name; this.customKeys = customKeys; }
         }
 
@@ -30,7 +28,6 @@ namespace SmartFPController
         {
             public string name;
             public KeyCode[] keys;
-            public ActionData() { }
             public ActionData(string name, params KeyCode[] keys) { this.name = name; this.keys = keys; }
         }
 

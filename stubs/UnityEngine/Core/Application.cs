@@ -6,7 +6,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Italian = 21, Polish = 27, Portuguese = 28, Russian = 30, Spanish = 34, Turkish = 37, Unknown = 42 }
+    public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Italian = 21, Polish = 27, Portuguese = 28, Russian = 30, Spanish = 34, Turkish = 37 }
 
     public static class Application
     {
@@ -61,8 +61,8 @@ namespace UnityEngine
         internal static void Reset() { width = 1920; height = 1080; fullScreen = true; }
     }
 
-    public enum CursorLockMode { None, Locked, Confined }
-    public enum CursorMode { Auto, ForceSoftware }
+    public enum CursorLockMode { None, Locked }
+    public enum CursorMode { Auto }
 
     public static class Cursor
     {
@@ -74,7 +74,7 @@ namespace UnityEngine
     }
 
     public enum ShadowQuality { Disable, HardOnly, All }
-    public enum AnisotropicFiltering { Disable, Enable, ForceEnable }
+    public enum AnisotropicFiltering { Disable, ForceEnable = 2 }
 
     public static class QualitySettings
     {
@@ -103,15 +103,13 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
     }
     public abstract class PropertyAttribute : Attribute { }
     public sealed class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string header) { } }
     public sealed class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
-    public sealed class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
+    public sealed class SpaceAttribute : PropertyAttribute { public SpaceAttribute(float height) { } }
     public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
     public sealed class HideInInspector : Attribute { }
     public sealed class SerializeField : Attribute { }

@@ -31,15 +31,9 @@ namespace UnityEngine
         public Component GetComponent(Type type) { return owner.GetComponent(type); }
         public Component GetComponent(string type) { return owner.GetComponent(type); }
         public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
-        public Component[] GetComponents(Type type) { return owner.GetComponents(type); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return owner.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
-        public bool CompareTag(string tag) { return owner.tag == tag; }
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            owner.SendMessage(methodName, value, options);
-        }
     }
 
     public class Behaviour : Component
@@ -82,17 +76,13 @@ namespace UnityEngine
 
         internal override void OnDeactivated() { base.OnDeactivated(); StopAllCoroutines(); }
 
-        public static void print(object message) { Debug.Log(message); }
-
         public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, 0f); }
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
             invokes.Add(new GameLoop.Invocation { method = methodName, due = Time.time + Math.Max(0f, time), repeat = repeatRate });
             GameLoop.Track(this);
         }
-        public void CancelInvoke() { invokes.Clear(); }
         public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.method == methodName); }
-        public bool IsInvoking() { return invokes.Count > 0; }
         public bool IsInvoking(string methodName) { return invokes.Any(i => i.method == methodName); }
 
         public Coroutine StartCoroutine(IEnumerator routine)
@@ -107,9 +97,6 @@ namespace UnityEngine
         {
             return StartCoroutine((IEnumerator)Messages.Call(this, methodName, value));
         }
-        public void StopCoroutine(IEnumerator routine) { coroutines.RemoveAll(c => c.routine == routine); }
-        public void StopCoroutine(Coroutine routine) { coroutines.Remove(routine); }
-        public void StopCoroutine(string methodName) { coroutines.RemoveAll(c => c.methodName == methodName); }
         public void StopAllCoroutines() { coroutines.Clear(); }
     }
 
@@ -117,8 +104,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour owner;
-        internal readonly IEnumerator routine;
-        internal readonly string methodName;
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object waitingFor;
         internal bool done;
@@ -126,8 +111,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            this.routine = routine;
-            methodName = routine?.GetType().Name.Split('>')[0].TrimStart('<');
             if (routine != null) stack.Push(routine);
         }
 
@@ -141,51 +124,32 @@ namespace UnityEngine
                 if (!top.MoveNext()) { stack.Pop(); continue; }
                 object y = top.Current;
                 if (y is IEnumerator nested && !(y is Coroutine)) { stack.Push(nested); continue; }
-                waitingFor = y is WaitForSeconds w ? w.Until() : y is WaitForSecondsRealtime r ? r.Until() : y;
+                waitingFor = y is WaitForSeconds w ? w.Until() : y;
                 return;
             }
             done = true;
             owner.coroutines.Remove(this);
         }
 
-        /// <summary>Whether the yield it waits on lets it go on in this phase of the frame.</summary>
-        internal bool Ready(GameLoop.Phase phase)
+        /// <summary>Whether the yield it waits on lets it go on (after the frame's Update).</summary>
+        internal bool Ready()
         {
             switch (waitingFor)
             {
-                case WaitForFixedUpdate _: return phase == GameLoop.Phase.Fixed;
-                case WaitForEndOfFrame _: return phase == GameLoop.Phase.EndOfFrame;
-                case GameLoop.Deadline d: return phase == GameLoop.Phase.Update && d.Reached();
-                case AsyncOperation op: return phase == GameLoop.Phase.Update && op.isDone;
-                case Coroutine other: return phase == GameLoop.Phase.Update && other.done;
-                case CustomYieldInstruction c: return phase == GameLoop.Phase.Update && !c.keepWaiting;
-                default: return phase == GameLoop.Phase.Update;
+                case GameLoop.Deadline d: return d.Reached();
+                case AsyncOperation op: return op.isDone;
+                case Coroutine other: return other.done;
+                default: return true;
             }
         }
     }
 
     public class YieldInstruction { }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
     public sealed class WaitForSeconds : YieldInstruction
     {
         readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
         internal GameLoop.Deadline Until() { float end = Time.time + seconds; return new GameLoop.Deadline(() => Time.time >= end); }
-    }
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float seconds;
-        public WaitForSecondsRealtime(float time) { seconds = time; }
-        public override bool keepWaiting { get { return false; } }
-        internal GameLoop.Deadline Until() { float end = Time.unscaledTime + seconds; return new GameLoop.Deadline(() => Time.unscaledTime >= end); }
-    }
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public void Reset() { }
     }
 
     /// <summary>Finds and calls the engine's messages by name, on any access level.</summary>

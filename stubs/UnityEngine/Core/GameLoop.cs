@@ -11,7 +11,6 @@ namespace UnityEngine
     public static class GameLoop
     {
         public const float FrameTime = 0.02f;
-        internal enum Phase { Fixed, Update, EndOfFrame }
 
         internal sealed class Invocation { public string method; public float due, repeat; }
         internal sealed class Deadline
@@ -92,13 +91,12 @@ namespace UnityEngine
                 Time.InFixedStep(true);
                 SendAll("FixedUpdate");
                 Physics.Simulate();
-                RunCoroutines(Phase.Fixed);
                 Time.InFixedStep(false);
             }
             SendMouseEvents();
             SendAll("Update");
             RunInvokes();
-            RunCoroutines(Phase.Update);
+            RunCoroutines();
             SendAll("LateUpdate");
             Event.current = new Event { type = EventType.Repaint };
             SendAll("OnGUI");
@@ -107,7 +105,6 @@ namespace UnityEngine
                 Event.current = new Event { type = EventType.KeyDown, keyCode = key };
                 SendAll("OnGUI");
             }
-            RunCoroutines(Phase.EndOfFrame);
 
             foreach (var pending in pendingDestroy.Where(p => p.Value <= Time.time).ToList())
             {
@@ -166,11 +163,11 @@ namespace UnityEngine
             }
         }
 
-        static void RunCoroutines(Phase phase)
+        static void RunCoroutines()
         {
             foreach (MonoBehaviour mb in tracked.ToList())
                 foreach (Coroutine co in mb.coroutines.ToList())
-                    if (mb.coroutines.Contains(co) && !mb.destroyed && co.Ready(phase)) Safely(co.Advance);
+                    if (mb.coroutines.Contains(co) && !mb.destroyed && co.Ready()) Safely(co.Advance);
         }
 
         internal static void ScheduleDestroy(Object obj, float delay)

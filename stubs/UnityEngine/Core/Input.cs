@@ -16,28 +16,24 @@ namespace UnityEngine
         public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : frameDelta * timeScale; } }
         public static float smoothDeltaTime { get { return deltaTime; } }
         public static float fixedDeltaTime { get; set; }
-        public static float fixedTime { get; private set; }
         public static float timeScale { get; set; }
-        public static int frameCount { get; private set; }
 
         internal static void Reset()
         {
-            time = unscaledTime = frameDelta = fixedTime = 0f;
+            time = unscaledTime = frameDelta = 0f;
             fixedDeltaTime = 0.02f;
             timeScale = 1f;
-            frameCount = 0;
             inFixedStep = false;
         }
 
         internal static void BeginFrame(float dt)
         {
             frameDelta = dt;
-            frameCount++;
             unscaledTime += dt;
             time += dt * timeScale;
         }
 
-        internal static void InFixedStep(bool value) { inFixedStep = value; if (value) fixedTime += fixedDeltaTime; }
+        internal static void InFixedStep(bool value) { inFixedStep = value; }
     }
 
     public static class Input
@@ -65,7 +61,7 @@ namespace UnityEngine
         public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0f; }
     }
 
-    public enum EventType { MouseDown = 0, MouseUp = 1, MouseMove = 2, MouseDrag = 3, KeyDown = 4, KeyUp = 5, ScrollWheel = 6, Repaint = 7, Layout = 8 }
+    public enum EventType { KeyDown = 4, KeyUp = 5, Repaint = 7 }
 
     public class Event
     {
@@ -84,7 +80,6 @@ namespace UnityEngine
         public static void LogError(object message) { Write("Error: ", message); }
         public static void LogException(Exception exception) { Write("Exception: ", exception.GetType().Name + ": " + exception.Message + "\n" + exception.StackTrace?.Split('\n').FirstOrDefault()); }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f) { }
     }
 
     public enum KeyCode

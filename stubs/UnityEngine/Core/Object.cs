@@ -17,7 +17,6 @@ namespace UnityEngine
         string objectName;
 
         public virtual string name { get { return objectName; } set { objectName = value; } }
-        public HideFlags hideFlags { get; set; }
         public int GetInstanceID() { return instanceId; }
 
         static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
@@ -55,15 +54,12 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, false, null); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent, false, null); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Clone(original, parent, worldPositionStays, null); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Clone(original, null, false, Tuple.Create(position, rotation)); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Clone(original, parent, false, Tuple.Create(position, rotation)); }
-        public static Object Instantiate(Object original) { return Clone(original, null, false, null); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, null, false, Tuple.Create(position, rotation)); }
+        public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, null); }
+        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent, null); }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Clone(original, null, Tuple.Create(position, rotation)); }
+        public static Object Instantiate(Object original) { return Clone(original, null, null); }
 
-        static Object Clone(Object original, Transform parent, bool worldPositionStays, Tuple<Vector3, Quaternion> place)
+        static Object Clone(Object original, Transform parent, Tuple<Vector3, Quaternion> place)
         {
             if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
@@ -78,7 +74,7 @@ namespace UnityEngine
             root.name = source.name + "(Clone)";
             foreach (var pair in map) if (pair.Value is Component c) FixReferences(c, map);
             if (place != null) { root.transform.localPosition = place.Item1; root.transform.localRotation = place.Item2; }
-            if (parent != null) root.transform.SetParent(parent, worldPositionStays || place != null);
+            if (parent != null) root.transform.SetParent(parent, false);
             root.activeSelf = false;
             foreach (var pair in map) if (pair.Value is GameObject go) { go.isAsset = false; GameLoop.Register(go); }
             root.Activate(source.activeSelf);
@@ -127,7 +123,4 @@ namespace UnityEngine
             return value;
         }
     }
-
-    [Flags]
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
 }

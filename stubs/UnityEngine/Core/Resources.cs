@@ -43,7 +43,6 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(string sceneName) { Request(sceneName, null); }
         public static void LoadScene(int sceneBuildIndex) { LoadScene(NameOf(sceneBuildIndex)); }
         public static AsyncOperation LoadSceneAsync(string sceneName) { var op = new AsyncOperation(); Request(sceneName, op); return op; }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(NameOf(sceneBuildIndex)); }
 
         static void Request(string sceneName, AsyncOperation op)
         {
@@ -82,10 +81,8 @@ namespace UnityEngine
 
     public class TextAsset : Object
     {
-        public TextAsset() { }
         public TextAsset(string text) { this.text = text; }
         public string text { get; private set; } = "";
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
     }
     public class Texture : Object { }
     public class Texture2D : Texture { }

@@ -30,14 +30,6 @@ namespace UnityEngine
             return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
         }
 
-        // Approximate, as Unity compares colours through Vector4.
-        public static bool operator ==(Color l, Color r)
-        {
-            float dr = l.r - r.r, dg = l.g - r.g, db = l.b - r.b, da = l.a - r.a;
-            return dr * dr + dg * dg + db * db + da * da < 1e-10f;
-        }
-        public static bool operator !=(Color l, Color r) { return !(l == r); }
-
         public override bool Equals(object other)
         {
             if (!(other is Color)) return false;

@@ -25,14 +25,6 @@ namespace UnityEngine
             m_Center = min + m_Extents;
         }
 
-        // Points on the surface count as inside.
-        public bool Contains(Vector3 point)
-        {
-            Vector3 lo = min, hi = max;
-            return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y
-                && point.z >= lo.z && point.z <= hi.z;
-        }
-
         public bool Intersects(Bounds other)
         {
             Vector3 a0 = min, a1 = max, b0 = other.min, b1 = other.max;
@@ -52,35 +44,6 @@ namespace UnityEngine
             Encapsulate(bounds.max);
         }
 
-        // Slab test; distance is 0 when the ray starts inside the box.
-        public bool IntersectRay(Ray ray, out float distance)
-        {
-            distance = 0f;
-            Vector3 o = ray.origin, d = ray.direction, lo = min, hi = max;
-            float tMin = 0f, tMax = float.PositiveInfinity;
-            for (int i = 0; i < 3; i++)
-            {
-                float oi = i == 0 ? o.x : i == 1 ? o.y : o.z;
-                float di = i == 0 ? d.x : i == 1 ? d.y : d.z;
-                float li = i == 0 ? lo.x : i == 1 ? lo.y : lo.z;
-                float hi_ = i == 0 ? hi.x : i == 1 ? hi.y : hi.z;
-                if (Math.Abs(di) < 1e-12f)
-                {
-                    if (oi < li || oi > hi_) return false;
-                    continue;
-                }
-                float t1 = (li - oi) / di, t2 = (hi_ - oi) / di;
-                if (t1 > t2) { float t = t1; t1 = t2; t2 = t; }
-                if (t1 > tMin) tMin = t1;
-                if (t2 < tMax) tMax = t2;
-                if (tMin > tMax) return false;
-            }
-            distance = tMin;
-            return true;
-        }
-
-        public static bool operator ==(Bounds l, Bounds r) { return l.center == r.center && l.extents == r.extents; }
-        public static bool operator !=(Bounds l, Bounds r) { return !(l == r); }
         public override bool Equals(object other)
         {
             if (!(other is Bounds)) return false;
@@ -125,13 +88,8 @@ namespace UnityEngine
             m_Distance = -Vector3.Dot(m_Normal, inPoint);
         }
 
-        public Plane(Vector3 inNormal, float d) { m_Normal = inNormal.normalized; m_Distance = d; }
-
         public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
         public float distance { get { return m_Distance; } set { m_Distance = value; } }
-
-        // Signed: positive on the side the normal points to.
-        public float GetDistanceToPoint(Vector3 point) { return Vector3.Dot(m_Normal, point) + m_Distance; }
 
         public override string ToString()
         {
@@ -141,7 +99,7 @@ namespace UnityEngine
 
     public static class GeometryUtility
     {
-        // Unity's default far clip plane; the camera stand-in's far plane is not read.
+        // Unity's default far clip plane (the camera stand-in has no far plane).
         const float FarClip = 1000f;
 
         // Six planes with normals pointing into the view: left, right, bottom, top, near, far.

@@ -11,9 +11,6 @@ namespace UnityEngine
 
         public static void InitState(int seed) { rng = new System.Random(seed); }
 
-        // For the host's reset: back to the start seed.
-        internal static void Reset() { rng = new System.Random(DefaultSeed); }
-
         // 0..1, both ends included.
         public static float value { get { return rng.Next(1 << 24) / (float)((1 << 24) - 1); } }
 

@@ -39,8 +39,6 @@ namespace UnityEngine
 
         RuntimeAnimatorController controller;
         Dictionary<string, bool> bools = new Dictionary<string, bool>();
-        Dictionary<string, float> floats = new Dictionary<string, float>();
-        Dictionary<string, int> ints = new Dictionary<string, int>();
         Dictionary<int, float> layerWeights = new Dictionary<int, float>();
         Dictionary<int, State> states = new Dictionary<int, State>();
 
@@ -67,8 +65,6 @@ namespace UnityEngine
         void ClearState()
         {
             bools = new Dictionary<string, bool>();
-            floats = new Dictionary<string, float>();
-            ints = new Dictionary<string, int>();
             layerWeights = new Dictionary<int, float>();
             states = new Dictionary<int, State>();
         }
@@ -78,10 +74,6 @@ namespace UnityEngine
         public void ResetTrigger(string name) { if (name != null) bools[name] = false; }
         public void SetBool(string name, bool value) { bools[name] = value; }
         public bool GetBool(string name) { return bools.TryGetValue(name, out bool v) && v; }
-        public void SetFloat(string name, float value) { floats[name] = value; }
-        public float GetFloat(string name) { return floats.TryGetValue(name, out float v) ? v : 0f; }
-        public void SetInteger(string name, int value) { ints[name] = value; }
-        public int GetInteger(string name) { return ints.TryGetValue(name, out int v) ? v : 0; }
 
         public void SetLayerWeight(int layerIndex, float weight) { layerWeights[layerIndex] = weight; }
         public float GetLayerWeight(int layerIndex)

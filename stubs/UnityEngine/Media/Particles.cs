@@ -2,7 +2,7 @@
 // main module's settings are kept), ParticleSystemStopBehavior, the legacy ParticleEmitter.
 namespace UnityEngine
 {
-    public enum ParticleSystemStopBehavior { StopEmittingAndClear = 0, StopEmitting = 1 }
+    public enum ParticleSystemStopBehavior { StopEmitting = 1 }
 
     public class ParticleSystem : Component
     {

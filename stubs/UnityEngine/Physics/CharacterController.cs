@@ -17,7 +17,7 @@ using System.Linq;
 namespace UnityEngine
 {
     [Flags]
-    public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4, CollidedSides = 1, CollidedAbove = 2, CollidedBelow = 4 }
+    public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
 
     public class CharacterController : Collider
     {
@@ -29,7 +29,6 @@ namespace UnityEngine
         public float stepOffset { get; set; } = 0.3f;
         public bool isGrounded { get; private set; }
         public Vector3 velocity { get; private set; }
-        public CollisionFlags collisionFlags { get; private set; }
 
         // World centre, radius and half height (at least the radius) of the upright capsule.
         void Capsule(out Vector3 c, out float r, out float half)
@@ -139,14 +138,13 @@ namespace UnityEngine
             Vector3 moveBy = c - c0;
             transform.position += moveBy;
             velocity = Time.deltaTime > 0f ? moveBy / Time.deltaTime : Vector3.zero;
-            collisionFlags = flags;
             isGrounded = (flags & CollisionFlags.Below) != 0;
 
             foreach (RaycastHit h in touched)
             {
                 var info = new ControllerColliderHit
                 {
-                    controller = this, collider = h.collider, point = h.point, normal = h.normal, moveDirection = motion.normalized,
+                    collider = h.collider, point = h.point, moveDirection = motion.normalized,
                 };
                 foreach (Component mb in gameObject.components.Where(x => x is MonoBehaviour).ToList())
                     Physics.SendSafely(mb, "OnControllerColliderHit", info);
@@ -157,13 +155,9 @@ namespace UnityEngine
 
     public class ControllerColliderHit
     {
-        public CharacterController controller { get; internal set; }
         public Collider collider { get; internal set; }
         public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
-        public GameObject gameObject { get { return collider == null ? null : collider.gameObject; } }
-        public Transform transform { get { return collider == null ? null : collider.transform; } }
         public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
         public Vector3 moveDirection { get; internal set; }
     }
 }

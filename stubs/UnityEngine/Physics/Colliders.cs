@@ -102,12 +102,9 @@ namespace UnityEngine
         internal override Bounds WorldBounds() { return new Bounds(transform.TransformPoint(center), Vector3.one * (2f * WorldRadius())); }
     }
 
-    // Collision data for OnCollision* messages (the stand-in does not send them: no dynamics).
-    public class Collision
-    {
-        public Collider collider { get; internal set; }
-        public GameObject gameObject { get { return collider == null ? null : collider.gameObject; } }
-    }
+    // Collision data for OnCollision* messages (the stand-in does not send them: no dynamics, so it
+    // holds nothing).
+    public class Collision { }
 
     // Ray tests against spheres and capsules, in world space.
     internal static class Shapes

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: CanvasGroup, plain state (alpha, interactable, blocksRaycasts,
-// ignoreParentGroups) that the game sets and reads back.
+// Stand-in for the Unity engine: CanvasGroup, plain state (alpha, interactable, blocksRaycasts)
+// that the game sets and reads back.
 namespace UnityEngine
 {
     public sealed class CanvasGroup : Behaviour
@@ -8,6 +8,5 @@ namespace UnityEngine
         public float alpha { get { return alphaValue; } set { alphaValue = Mathf.Clamp01(value); } }
         public bool interactable { get; set; } = true;
         public bool blocksRaycasts { get; set; } = true;
-        public bool ignoreParentGroups { get; set; }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: UnityEngine.Events (UnityAction and UnityEvent with real
-// runtime listeners: AddListener, RemoveListener, RemoveAllListeners, Invoke).
+// runtime listeners: AddListener, Invoke).
 using System;
 using System.Collections.Generic;
 
@@ -14,21 +14,16 @@ namespace UnityEngine.Events
         internal readonly List<Delegate> listeners = new List<Delegate>();
 
         internal void Add(Delegate call) { if (call != null) listeners.Add(call); }
-        internal void Remove(Delegate call) { int i = listeners.LastIndexOf(call); if (i >= 0) listeners.RemoveAt(i); }
         // A copy of the listeners, as Unity prepares its call list before calling it.
         internal Delegate[] Calls() { return listeners.ToArray(); }
 
-        public void RemoveAllListeners() { listeners.Clear(); }
-        public int GetPersistentEventCount() { return 0; }
         public override string ToString() { return base.ToString() + " " + GetType().FullName; }
     }
 
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
-        public UnityEvent() { }
         public void AddListener(UnityAction call) { Add(call); }
-        public void RemoveListener(UnityAction call) { Remove(call); }
         public void Invoke() { foreach (Delegate d in Calls()) ((UnityAction)d)(); }
     }
 
@@ -36,7 +31,6 @@ namespace UnityEngine.Events
     public abstract class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { Remove(call); }
         public void Invoke(T0 arg0) { foreach (Delegate d in Calls()) ((UnityAction<T0>)d)(arg0); }
     }
 }

@@ -12,29 +12,8 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour
     {
         [SerializeField] bool m_Interactable = true;
-        public Graphic targetGraphic { get; set; }
 
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-
-        // Interactable unless switched off here or by an enclosing CanvasGroup, as Unity counts it.
-        public virtual bool IsInteractable()
-        {
-            if (!m_Interactable) return false;
-            for (Transform t = transform; t != null; t = t.parent)
-                foreach (CanvasGroup g in t.GetComponents<CanvasGroup>())
-                {
-                    if (!g.enabled) continue;
-                    if (!g.interactable) return false;
-                    if (g.ignoreParentGroups) return true;
-                }
-            return true;
-        }
-
-        public virtual void Select()
-        {
-            EventSystem es = EventSystem.current;
-            if (es != null && !es.alreadySelecting) es.SetSelectedGameObject(gameObject);
-        }
     }
 
     public class Button : Selectable
@@ -53,7 +32,6 @@ namespace UnityEngine.UI
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
 
         [SerializeField] bool m_IsOn;
-        public Graphic graphic;
         public ToggleEvent onValueChanged = new ToggleEvent();
 
         public bool isOn
@@ -75,24 +53,16 @@ namespace UnityEngine.UI
         [Serializable] public class SliderEvent : UnityEvent<float> { }
 
         [SerializeField] float m_MinValue = 0f, m_MaxValue = 1f, m_Value;
-        [SerializeField] bool m_WholeNumbers;
         SliderEvent m_OnValueChanged = new SliderEvent();
 
         public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
         public float minValue { get { return m_MinValue; } set { if (m_MinValue == value) return; m_MinValue = value; Set(m_Value); } }
         public float maxValue { get { return m_MaxValue; } set { if (m_MaxValue == value) return; m_MaxValue = value; Set(m_Value); } }
-        public bool wholeNumbers { get { return m_WholeNumbers; } set { if (m_WholeNumbers == value) return; m_WholeNumbers = value; Set(m_Value); } }
-        public virtual float value { get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; } set { Set(value); } }
-        public float normalizedValue
-        {
-            get { return m_MinValue == m_MaxValue ? 0f : Mathf.Clamp01((value - m_MinValue) / (m_MaxValue - m_MinValue)); }
-            set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
-        }
+        public virtual float value { get { return m_Value; } set { Set(value); } }
 
         void Set(float input)
         {
             float v = Mathf.Clamp(input, m_MinValue, m_MaxValue);
-            if (m_WholeNumbers) v = Mathf.Round(v);
             if (m_Value == v) return;
             m_Value = v;
             m_OnValueChanged.Invoke(v);
@@ -108,23 +78,15 @@ namespace UnityEngine.UI
         [Serializable]
         public class OptionData
         {
-            public OptionData() { }
             public OptionData(string text) { this.text = text; }
-            public OptionData(Sprite image) { this.image = image; }
-            public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
             public string text { get; set; }
-            public Sprite image { get; set; }
         }
 
         [SerializeField] int m_Value;
         List<OptionData> m_Options = new List<OptionData>();
         DropdownEvent m_OnValueChanged = new DropdownEvent();
-        bool expanded;
 
         public Text captionText { get; set; }
-        public Image captionImage { get; set; }
-        public Text itemText { get; set; }
-        public Image itemImage { get; set; }
 
         public List<OptionData> options { get { return m_Options; } set { m_Options = value; RefreshShownValue(); } }
         public DropdownEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
@@ -148,23 +110,19 @@ namespace UnityEngine.UI
         {
             OptionData data = m_Options.Count > 0 ? m_Options[Math.Max(0, Math.Min(m_Value, m_Options.Count - 1))] : null;
             if (captionText != null) captionText.text = data?.text ?? "";
-            if (captionImage != null) { captionImage.sprite = data?.image; captionImage.enabled = captionImage.sprite != null; }
         }
 
-        public void AddOptions(List<OptionData> options) { m_Options.AddRange(options); RefreshShownValue(); }
         public void AddOptions(List<string> options) { m_Options.AddRange(options.Select(s => new OptionData(s))); RefreshShownValue(); }
-        public void AddOptions(List<Sprite> options) { m_Options.AddRange(options.Select(s => new OptionData(s))); RefreshShownValue(); }
         public void ClearOptions() { m_Options.Clear(); m_Value = 0; RefreshShownValue(); }
 
-        public void Show() { if (IsActive() && IsInteractable()) expanded = true; }
-        public void Hide() { expanded = false; }
+        /// <summary>Closes the list: the stand-in has no open list to close.</summary>
+        public void Hide() { }
 
         internal override void ResetEngineState(GameObject go)
         {
             base.ResetEngineState(go);
             m_OnValueChanged = new DropdownEvent();
-            m_Options = m_Options.Select(o => new OptionData(o.text, o.image)).ToList();
-            expanded = false;
+            m_Options = m_Options.Select(o => new OptionData(o.text)).ToList();
         }
     }
 }
