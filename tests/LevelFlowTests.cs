@@ -33,9 +33,7 @@ public class LevelFlowTests : GameTest
         CanvasGroup black = level.blackScreen.GetComponent<CanvasGroup>();
         Assert.Equal(0f, black.alpha, 3);
 
-        GameLoop.Press(KeyCode.W);
-        GameLoop.Run(1f);
-        GameLoop.Release(KeyCode.W);
+        Walk(1f);
         Assert.Equal("2_Mieszkanie2", new PlayerPrefsSettings().GetSavedLevel());
         Assert.False(level.fpc.enabled);
         Assert.False(level.pause.canOpenPausePanel);
@@ -116,9 +114,7 @@ public class LevelFlowTests : GameTest
         Assert.True(Cursor.visible);
         Assert.Equal(CursorLockMode.None, Cursor.lockState);
         Assert.False(level.ray.enabled);
-        GameLoop.Press(KeyCode.W);
-        GameLoop.Run(1f);
-        GameLoop.Release(KeyCode.W);
+        Walk(1f);
         Assert.Equal(0f, level.player.transform.position.z, 3);
 
         GameLoop.Tap(KeyCode.Escape);
@@ -193,9 +189,7 @@ public class LevelFlowTests : GameTest
         Button tryAgain = Host.Add<Button>("Try again", buttons.transform);
         tryAgain.onClick.AddListener(buttons.LoadCurrentLevel);
 
-        GameLoop.Press(KeyCode.W);
-        GameLoop.Run(0.6f);
-        GameLoop.Release(KeyCode.W);
+        Walk(0.6f);
         Assert.Equal(GameManager.PlayerState.death, level.gameManager.playerState);
         Assert.False(level.blackScreen.deathScreen.activeSelf);
         GameLoop.Run(1.5f);

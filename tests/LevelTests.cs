@@ -13,9 +13,7 @@ public class LevelTests : GameTest
         Assert.Equal(0f, player.position.y, 2);
         Assert.Equal(Vector3.zero, new Vector3(player.position.x, 0f, player.position.z));
 
-        GameLoop.Press(KeyCode.W);
-        GameLoop.Run(1f);
-        GameLoop.Release(KeyCode.W);
+        Walk(1f);
         // Walking speed is 4.25 m/s: the first frame's fixed step still has no input.
         Assert.InRange(player.position.z, 4f, 4.25f);
         Assert.Equal(0f, player.position.x, 3);

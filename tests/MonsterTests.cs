@@ -319,9 +319,7 @@ public class MonsterTests : GameTest
         Assert.False(momo.momoWatcher.isFollowingPlayer);
 
         // The player walks up to it: heard within ten metres, it runs at the player to the chase music.
-        GameLoop.Press(KeyCode.W);
-        GameLoop.Run(5.5f);
-        GameLoop.Release(KeyCode.W);
+        Walk(5.5f);
         Assert.True(momo.momoWatcher.isFollowingPlayer);
         Assert.Equal(level.player.transform, momo.target.parent);
         Assert.Contains("SetRun", animator.Triggers);
@@ -578,9 +576,7 @@ public class MonsterTests : GameTest
         Assert.Equal(new Vector3(0f, 0f, 14f), route.transform.position);
         Assert.Null(route.transform.parent);
 
-        GameLoop.Press(KeyCode.W);
-        GameLoop.Run(3.5f);
-        GameLoop.Release(KeyCode.W);
+        Walk(3.5f);
         Assert.Equal(level.player.transform, route.transform.parent);
         Assert.False(route.canChangeTransform);
         Assert.Equal(6f, bot.speed);
@@ -601,9 +597,7 @@ public class MonsterTests : GameTest
         Assert.False(left.canMove);
 
         // Within nine metres they notice the player: both stop eating and then run at the player.
-        GameLoop.Press(KeyCode.W);
-        GameLoop.Run(1.5f);
-        GameLoop.Release(KeyCode.W);
+        Walk(1.5f);
         Assert.True(left.isFollowingPlayer);
         Assert.True(right.isFollowingPlayer);
         Assert.Equal("EndEat", leftAnimator.Triggers[leftAnimator.Triggers.Count - 1]);
@@ -659,9 +653,7 @@ public class MonsterTests : GameTest
         GameLoop.Run(1f);
 
         // The food is carried off: they stop eating, walk after it and eat there.
-        GameLoop.Press(KeyCode.W);
-        GameLoop.Run(0.4f);
-        GameLoop.Release(KeyCode.W);
+        Walk(0.4f);
         Assert.Equal(new Vector3(-3f, 0f, 26f), left.target.position);
         Assert.Equal("EndEat", leftAnimator.Triggers[leftAnimator.Triggers.Count - 1]);
         left.EndEat();
@@ -672,9 +664,7 @@ public class MonsterTests : GameTest
         Assert.Equal(26f, left.transform.position.z, 0);
 
         // The elevator: they get up, run to its door and stand there; they can catch no one.
-        GameLoop.Press(KeyCode.W);
-        GameLoop.Run(0.6f);
-        GameLoop.Release(KeyCode.W);
+        Walk(0.6f);
         GameLoop.Run(2f);
         Assert.Equal("EndEat", leftAnimator.Triggers[leftAnimator.Triggers.Count - 1]);
         GameLoop.Run(3f);
@@ -699,9 +689,7 @@ public class MonsterTests : GameTest
         Animator animator = willard.GetComponent<Animator>();
         GameLoop.Run(1f);
 
-        GameLoop.Press(KeyCode.W);
-        GameLoop.Run(0.5f);
-        GameLoop.Release(KeyCode.W);
+        Walk(0.5f);
         GameLoop.Run(4f);
         Assert.False(willard.canMove);
         Assert.False(level.fpc.enabled);
@@ -862,9 +850,7 @@ public class MonsterTests : GameTest
         Assert.Null(door.GetComponent<FinalFightDoor>());
 
         // The player steps into the hall: Willard goes down, says his last words, Momo comes.
-        GameLoop.Press(KeyCode.W);
-        GameLoop.Run(0.4f);
-        GameLoop.Release(KeyCode.W);
+        Walk(0.4f);
         Assert.Equal(new Vector3(0f, 0f, 4f), willard.transform.position);
         Assert.Equal("SetDeath", animator.Triggers[animator.Triggers.Count - 1]);
         Assert.False(willard.enabled);
@@ -902,9 +888,7 @@ public class MonsterTests : GameTest
         Animator animator = willard.GetComponent<Animator>();
         GameLoop.Run(0.5f);
 
-        GameLoop.Press(KeyCode.W);
-        GameLoop.Run(0.5f);
-        GameLoop.Release(KeyCode.W);
+        Walk(0.5f);
         GameLoop.Run(1.5f);
         Assert.False(level.fpc.enabled);
         Assert.False(level.ray.enabled);
@@ -1025,9 +1009,7 @@ public class MonsterTests : GameTest
         GameLoop.Run(1f);
         Assert.Equal(new[] { "Walk" }, animator.Triggers);
 
-        GameLoop.Press(KeyCode.W);
-        GameLoop.Run(0.5f);
-        GameLoop.Release(KeyCode.W);
+        Walk(0.5f);
         Assert.Equal("Cultist 3 soft warning", level.tipBox.tipBox.text);
         Assert.False(guards.gameOver);
 
@@ -1051,9 +1033,7 @@ public class MonsterTests : GameTest
         Text subtitles = level.tipBox.tipBox;
         GameLoop.Run(0.5f);
 
-        GameLoop.Press(KeyCode.W);
-        GameLoop.Run(0.5f);
-        GameLoop.Release(KeyCode.W);
+        Walk(0.5f);
         Assert.Equal("Cultist 2: \nCultist 2 line 0", subtitles.text);
         Assert.True(talk.audioSource.isPlaying);
         Assert.Equal(new[] { "Talk" }, talk.animator.Triggers);
@@ -1070,9 +1050,7 @@ public class MonsterTests : GameTest
         Assert.Equal("", subtitles.text);
         GameLoop.Run(1.5f);
         Assert.Equal("", subtitles.text);
-        GameLoop.Press(KeyCode.W);
-        GameLoop.Run(0.6f);
-        GameLoop.Release(KeyCode.W);
+        Walk(0.6f);
         Assert.Equal("Cultist 2: \nCultist 2 line 2", subtitles.text);
         GameLoop.Run(3f);
         Assert.False(talk.isTalking);
@@ -1100,9 +1078,7 @@ public class MonsterTests : GameTest
         Button resumeButton = Host.Add<Button>("Resume", level.pause.menuGroup.transform);
         resumeButton.onClick.AddListener(level.pause.HidePausePanel);
         GameLoop.Run(0.5f);
-        GameLoop.Press(KeyCode.W);
-        GameLoop.Run(0.3f);
-        GameLoop.Release(KeyCode.W);
+        Walk(0.3f);
         Assert.Equal("Cultist 1: \nCultist 1 line 0", level.tipBox.tipBox.text);
 
         GameLoop.Tap(KeyCode.Escape);
@@ -1132,9 +1108,7 @@ public class MonsterTests : GameTest
         Assert.Equal(amanda.fearAudioClips, level.madness.groansPool1);
 
         GameLoop.Press(KeyCode.LeftShift);
-        GameLoop.Press(KeyCode.W);
-        GameLoop.Run(1f);
-        GameLoop.Release(KeyCode.W);
+        Walk(1f);
         GameLoop.Release(KeyCode.LeftShift);
         Assert.InRange(level.player.transform.position.z, 3.5f, 4.3f);
         Assert.True(level.controller.isGrounded);

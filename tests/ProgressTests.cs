@@ -278,9 +278,7 @@ public class ProgressTests : GameTest
         GameLoop.Run(1.5f);
         GameLoop.Tap(KeyCode.E);
         GameLoop.Run(1.5f);
-        GameLoop.Press(KeyCode.W);
-        GameLoop.Run(2.5f);
-        GameLoop.Release(KeyCode.W);
+        Walk(2.5f);
         GameLoop.Run(0.5f);
 
         GameSaveFile save = new GameSave().Load();
