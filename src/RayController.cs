@@ -74,8 +74,9 @@ public class RayController : MonoBehaviour
             cursor.SetHandTakeCursor();
             if (click)
             {
-                PickUp(col.transform);
                 col.GetComponent<Item>().HitItem();
+                // A mask clicked under the eye mask is not taken into view and locks nothing.
+                if (ItemsController._instance.viewItemMode) PickUp(col.transform);
             }
         }
         else if (col.tag == "Door")

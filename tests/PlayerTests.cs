@@ -380,6 +380,17 @@ public class PlayerTests : GameTest
 
         PutOnTheMask(level);
         Assert.True(level.eyeMask.dressed);
+
+        // A mask item clicked under the eye mask takes the eye mask off and leaves the player free.
+        Thing<Item>("Mask", new Vector3(0f, 1.7f, 1.5f), Vector3.one * 0.3f).gameObject.AddComponent<IsMask>().type = IsMask.Type.normal;
+        GameLoop.Run(3f);
+        GameLoop.Tap(KeyCode.Mouse0);
+        GameLoop.Run(1.1f);
+        Assert.False(level.eyeMask.dressed);
+        level.arms.EndAnimation();
+        GameLoop.Run(3f);
+        Assert.False(level.items.viewItemMode);
+        Assert.True(level.fpc.enabled && level.fpc.cameraIsLooking && level.cursor.cursorImg.enabled);
     }
 
     [Fact]
