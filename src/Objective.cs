@@ -108,9 +108,8 @@ public class Objective : MonoBehaviour {
             Invoke("SetSideObjective",timeToActive);
         }
 
-        // Destroying the GameObject cancels the pending Invoke, so with a timeToActive above zero
-        // the objective is never shown.
-        Destroy(this.gameObject); 
+        // Deactivating stops repeat hits and keeps the pending Invoke, as in Plot.OnRayHit.
+        this.gameObject.SetActive(false);
     }
 
     public void OnItem()

@@ -141,6 +141,8 @@ public class PlotController : MonoBehaviour
     {
         isItem = item;
         anim = false;
+        // Set again for a plot with a target, so one without starts the same whatever came before.
+        this.unlockPlayer = false;
 
         if (plotTarget != null)
         {

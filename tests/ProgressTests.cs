@@ -352,6 +352,7 @@ public class ProgressTests : GameTest
         // A small box at eye level (the zone's box sits 1.5 m above its object), in front of the item.
         Objective ray = MainObjective(Objective.Type.ray, 3, new Vector3(0f, 0.2f, 1.5f));
         ((BoxCollider)ray.GetComponent<Collider>()).size = Vector3.one * 0.3f;
+        ray.timeToActive = 0.3f;
         Item item = Host.Add<Item>("Item 5", null);
         item.transform.position = new Vector3(0f, 1.7f, 2.5f);
         item.gameObject.AddComponent<BoxCollider>().size = Vector3.one * 0.3f;
@@ -367,7 +368,7 @@ public class ProgressTests : GameTest
 
         GameLoop.Tap(KeyCode.Mouse0);
         GameLoop.Run(0.5f);
-        Assert.False(ray);
+        Assert.False(ray.gameObject.activeSelf);
         Assert.Equal("Objective 3", level.mainObjectives.textMainObjectiveName.text);
         GameLoop.Tap(KeyCode.Mouse0);
         GameLoop.Run(1.5f);
@@ -499,6 +500,9 @@ public class ProgressTests : GameTest
         trigger.target = Host.Add<Transform>("Plot 1 point", null);
         trigger.target.position = new Vector3(5f, 1.7f, -2f);
         StoryBeat(Plot.Type.trigger, 1, new Vector3(-3.5f, 0f, -1f));
+        Objective objective = StoryBeat(Plot.Type.trigger, 5, new Vector3(-4f, 0f, -1f)).gameObject.AddComponent<Objective>();
+        objective.mainObjective = true;
+        objective.objectiveId = 6;
         GameLoop.Run(0.5f);
         Assert.Equal("Plot 0", level.tipBox.tipBox.text);
         Assert.Equal("Plot 0", voice.OneShots[^1].name);
@@ -530,8 +534,11 @@ public class ProgressTests : GameTest
         GameLoop.Release(KeyCode.S);
         Assert.True(level.player.transform.position.x < -2f);
         Assert.True(level.fpc.enabled);
-        Assert.Equal(4, voice.OneShots.Count);
-        Assert.Equal(new[] { 0, 2, 3, 1 }, level.gameManager.plots);
+        Assert.Equal(5, voice.OneShots.Count);
+        Assert.Equal(new[] { 0, 2, 3, 1, 5 }, level.gameManager.plots);
+        // A plot without a target gives its objective after a targeted one.
+        GameLoop.Run(3.5f);
+        Assert.Equal("Objective 6", level.mainObjectives.textMainObjectiveName.text);
     }
 
     [Fact]
