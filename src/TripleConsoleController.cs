@@ -51,9 +51,10 @@ public class TripleConsoleController : MonoBehaviour
         if (movingPlatform)
 		{
             platform.localEulerAngles = Vector3.MoveTowards(platform.localEulerAngles, platfromRotationTarget, Time.deltaTime * movingPlatformSpeed);
-            // Exact Euler equality; MoveTowards lands on the target, but a target outside 0–360 is
-            // never matched since localEulerAngles are normalised.
-            if (platform.localEulerAngles == platfromRotationTarget)
+            // Angles read back from the rotation are not exact, so the target is matched within a
+            // hundredth of a degree; a target outside 0–360 is never matched since localEulerAngles
+            // are normalised.
+            if (Vector3.Distance(platform.localEulerAngles, platfromRotationTarget) < 0.01f)
 			{
                 movingPlatform = false;
                 if (pipesExists) ToogleConnectedPart(true);

@@ -652,7 +652,7 @@ public class ItemTests : GameTest
             lever.enableAtStart = true;
             lever.gameObject.AddComponent<AudioSource>();
             lever.tripleConsoleController = triple;
-            lever.platformTargetRotation = new Vector3(0f, 90f * (i + 1), 0f);
+            lever.platformTargetRotation = new Vector3(0f, 100f * (i + 1), 0f);
             lever.pipesExists = i == 0;
             triple.consoleControllers.Add(lever);
         }
@@ -662,8 +662,8 @@ public class ItemTests : GameTest
         GameLoop.Tap(KeyCode.Mouse0);
         Assert.False(triple.connectedPart.gameObject.activeSelf);
         Assert.Same(triple.platform, triple.connectedPart.parent);
-        GameLoop.Run(2f);
-        Assert.Equal(90f, triple.platform.localEulerAngles.y, 3);
+        GameLoop.Run(2.5f);
+        Assert.Equal(100f, triple.platform.localEulerAngles.y, 2);
         Assert.InRange(first.transform.GetChild(0).localEulerAngles.y, 170f, 190f);
         Assert.Equal("Untagged", first.tag);
         Assert.True(triple.connectedPart.gameObject.activeSelf);
@@ -674,8 +674,8 @@ public class ItemTests : GameTest
         level.player.transform.position = new Vector3(10f, 0f, 0f);
         GameLoop.Step();
         GameLoop.Tap(KeyCode.Mouse0);
-        GameLoop.Run(2f);
-        Assert.Equal(180f, triple.platform.localEulerAngles.y, 3);
+        GameLoop.Run(2.5f);
+        Assert.Equal(200f, triple.platform.localEulerAngles.y, 2);
         Assert.False(triple.connectedPart.gameObject.activeSelf);
         Assert.InRange(second.transform.GetChild(0).localEulerAngles.y, 170f, 190f);
         float back = first.transform.GetChild(0).localEulerAngles.y;
