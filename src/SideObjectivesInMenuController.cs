@@ -280,7 +280,7 @@ public class SideObjectivesInMenuController : MonoBehaviour {
 	}
 
 	private void MuteVideoAudio(float target) {
-		targetVideoAudio = targetAlpha;
+		targetVideoAudio = target;
 		muteVideoAudio = true;
 	}
 

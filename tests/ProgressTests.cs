@@ -187,6 +187,12 @@ public class ProgressTests : GameTest
         Assert.False(stories.movieAudioSource.isPlaying);
         Assert.Equal("", stories.dialogText.text);
         Assert.Equal(0f, stories.blackScreen.alpha);
+
+        // A video that ends on its own fades its sound out.
+        stories.story1Movie.duration = 2f;
+        stories.story1Button.onClick.Invoke();
+        GameLoop.Run(3.5f);
+        Assert.InRange(stories.movieAudioSource.volume, 0.3f, 0.7f);
     }
 
     // Checkpoints: a level part with its checkpoint, what the checkpoint replays and streams, and
