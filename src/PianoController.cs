@@ -179,13 +179,6 @@ public class PianoController : MonoBehaviour
         {
             currentNumber += number;
 
-            // Handles a repeated first key such as "11" when the sequence starts with "1": the
-            // second press restarts from one character.
-            if(currentNumber == firstLetter + firstLetter)
-            {
-                currentNumber = firstLetter;
-            }
-
             // currentNumber never exceeds correctSequence in length here, because any longer
             // string would have failed as a prefix on the previous key.
             if (currentNumber != correctSequence.Substring(0, currentNumber.Length))

@@ -238,7 +238,7 @@ public class PuzzleTests : GameTest
         PianoController piano = Part<PianoController>("Piano", new Vector3(0f, 1.7f, 2.5f), "Piano");
         piano.GetComponent<BoxCollider>().size = new Vector3(1f, 1f, 0.1f);
         piano.itemMask = ~0;
-        piano.correctSequence = "1432";
+        piano.correctSequence = "1143";
         piano.musicNotesObject = Host.Add<Transform>("Notes on the piano", null).gameObject;
         piano.musicNotesObject.SetActive(false);
         piano.musicNotes.Add(Host.Add<TextMesh>("Note", piano.musicNotesObject.transform));
@@ -284,7 +284,7 @@ public class PuzzleTests : GameTest
             Click(level.camera, keys[key - 1].transform.position);
         Assert.False(piano.solvedAnimator.enabled);
         Assert.Equal(2, keys[1].GetComponent<AudioSource>().OneShots.Count);
-        foreach (int key in new[] { 1, 4, 3, 2 })
+        foreach (int key in new[] { 1, 1, 4, 3 })
             Click(level.camera, keys[key - 1].transform.position);
         Assert.True(piano.solvedAnimator.enabled);
         Assert.Equal("Untagged", piano.mover.tag);
