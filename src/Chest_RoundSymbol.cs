@@ -84,7 +84,8 @@ public class Chest_RoundSymbol : MonoBehaviour {
 			}
 			chest_RoundSymbol.Clear();
 			foreach(ItemPartAnimation ipa in animationParts) {
-				ipa.MoveToTargetTransform();
+				// As in ItemPuzzle, MoveToStartPos opens: it goes to the offset pose.
+				ipa.MoveToStartPos();
 			}
 			Invoke("MoveCover", 0.5f);
 		}

@@ -507,6 +507,9 @@ public class PuzzleTests : GameTest
         handle.transform.SetParent(chest.cover, true);
         handle.enabled = false;
         chest.openObject.Add(handle);
+        ItemPartAnimation latch = Host.Add<ItemPartAnimation>("Latch", item.transform);
+        latch.addedPos = new Vector3(0f, 0.05f, 0f);
+        chest.animationParts.Add(latch);
         var symbols = new Chest_RoundSymbol_Element[2];
         for (int i = 0; i < 2; i++)
         {
@@ -529,6 +532,7 @@ public class PuzzleTests : GameTest
         Assert.All(symbols, symbol => Assert.Equal("Untagged", symbol.tag));
         Assert.Equal(2, symbols[0].GetComponent<AudioSource>().PlayCount);
         GameLoop.Run(1.5f);
+        Assert.Equal(0.05f, latch.transform.localPosition.y, 2);
         Assert.Equal(0.19f, chest.cover.localPosition.z, 2);
         Assert.False(chest.bx.enabled);
         Assert.True(handle.enabled);
