@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Cutscene that runs only when the player arrives in the forAmanda state: locks input, slides the
+/// Cutscene that runs only when the player arrives in the normal state: locks input, slides the
 /// player and turns the camera.
 /// </summary>
 public class AmandaDoorEvent : MonoBehaviour
