@@ -5,7 +5,8 @@ using UnityEngine.SceneManagement;
 
 /// <summary>
 /// The start: does the engine's part for the first scene, the main menu. It builds the scene's
-/// objects, runs the player loop, clicks New Game and prints what the game did.
+/// objects, runs the player loop, clicks Continue when a save shows the Continue panel and New Game
+/// otherwise, and prints what the game did.
 /// </summary>
 public static class Program
 {
@@ -17,10 +18,11 @@ public static class Program
         GameLoop.Run(1f);
         Console.WriteLine("Language: " + DataContainer._instance.UsedLanguage
             + ", settings.xml written: " + File.Exists(Path.Combine(Application.persistentDataPath, "settings.xml")));
-        Console.WriteLine("Panel shown: " + (scene.continuePanel.activeSelf ? "Continue" : "New Game"));
+        string panel = scene.continuePanel.activeSelf ? "Continue" : "New Game";
+        Console.WriteLine("Panel shown: " + panel);
 
-        Console.WriteLine("Click: New Game");
-        scene.newGameButton.onClick.Invoke();
+        Console.WriteLine("Click: " + panel);
+        (panel == "Continue" ? scene.continueButton : scene.newGameButton).onClick.Invoke();
         GameLoop.Run(1f);
         Console.WriteLine("Black screen alpha: " + scene.blackScreen.alpha);
         Console.WriteLine("Saved level: " + new PlayerPrefsSettings().GetSavedLevel());
