@@ -51,10 +51,9 @@ public class TripleConsoleController : MonoBehaviour
         if (movingPlatform)
 		{
             platform.localEulerAngles = Vector3.MoveTowards(platform.localEulerAngles, platfromRotationTarget, Time.deltaTime * movingPlatformSpeed);
-            // Angles read back from the rotation are not exact, so the target is matched within a
-            // hundredth of a degree; a target outside 0–360 is never matched since localEulerAngles
-            // are normalised.
-            if (Vector3.Distance(platform.localEulerAngles, platfromRotationTarget) < 0.01f)
+            // Angles read back from the rotation are not exact, so the rotations are compared as
+            // Unity's Quaternion == does.
+            if (Mathf.Abs(Quaternion.Dot(platform.localRotation, Quaternion.Euler(platfromRotationTarget))) > 0.999999f)
 			{
                 movingPlatform = false;
                 if (pipesExists) ToogleConnectedPart(true);
