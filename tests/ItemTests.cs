@@ -807,7 +807,7 @@ public class ItemTests : GameTest
         Assert.True(viewfinder.toggleObject.activeSelf);
         Assert.Equal(night, RenderSettings.ambientLight);
         Transform panel = level.canvas.Find("UnsetViewPanel(Clone)");
-        Assert.Equal("Exit (E)", panel.GetComponentInChildren<Text>().text);
+        Assert.Equal("Exit (Space)", panel.GetComponentInChildren<Text>().text);
         Assert.False(level.ray.enabled);
         GameLoop.Run(3f);
         Assert.Equal(0f, music.volume, 2);

@@ -234,6 +234,22 @@ public class SettingsTests : GameTest
     }
 
     [Fact]
+    public void ChoosingGermanInTheMenuSavesItAndTheMenuAndTheNextLevelShowItsTexts()
+    {
+        var scene = new MenuScene();
+        GameLoop.Run(0.5f);
+        scene.settings.languagesListbox.value = 3;
+        scene.settingsPanel.applyButton.onClick.Invoke();
+        Assert.Equal("German: Apply", scene.settingsPanel.applyButton.GetComponentInChildren<Text>(true).text);
+        Assert.Equal("German", SavedSettings().Element("SavedLanguage").Value);
+
+        GameLoop.Reset(dataPath);
+        new LevelScene();
+        GameLoop.Run(0.5f);
+        Assert.Equal("German: Objective 0", DataContainer._instance.ObjectivesTexts[0]);
+    }
+
+    [Fact]
     public void ATipTriggerShowsTheTipWithItsKeyForItsTimeAndSubtitlesFollowTheSetting()
     {
         var level = new LevelScene();
