@@ -18,11 +18,12 @@ public static class Program
         GameLoop.Run(1f);
         Console.WriteLine("Language: " + DataContainer._instance.UsedLanguage
             + ", settings.xml written: " + File.Exists(Path.Combine(Application.persistentDataPath, "settings.xml")));
-        string panel = scene.continuePanel.activeSelf ? "Continue" : "New Game";
+        bool saved = scene.continuePanel.activeSelf;
+        string panel = saved ? "Continue" : "New Game";
         Console.WriteLine("Panel shown: " + panel);
 
         Console.WriteLine("Click: " + panel);
-        (panel == "Continue" ? scene.continueButton : scene.newGameButton).onClick.Invoke();
+        (saved ? scene.continueButton : scene.newGameButton).onClick.Invoke();
         GameLoop.Run(1f);
         Console.WriteLine("Black screen alpha: " + scene.blackScreen.alpha);
         Console.WriteLine("Saved level: " + new PlayerPrefsSettings().GetSavedLevel());
