@@ -31,9 +31,9 @@ public class Door : MonoBehaviour {
         if (handle != null)
         {
             targetRot = handle.transform.localRotation;
-            // Child 0 holds the press sound and child 1 the release sound. Any child at all means
-            // a second child is expected.
-            if (transform.childCount > 0)
+            // Child 0 holds the press sound and child 1 the release sound, read only when both are
+            // there.
+            if (transform.childCount > 1)
             {
 
                 handleDownSound = transform.GetChild(0).GetComponent<AudioSource>();

@@ -337,15 +337,18 @@ public class ItemTests : GameTest
 
     /// <summary>
     /// A door 1.5 m ahead of the player, hinged so that it opens about its local z axis: its
-    /// handle's press and release sounds are its first two children, as Door reads them.
+    /// handle's press and release sounds, when it has them, are its first two children, as Door reads them.
     /// </summary>
-    static Door SwingDoor(Vector3 position)
+    static Door SwingDoor(Vector3 position, bool handleSounds = true)
     {
         Door door = Thing<Rigidbody>("Door", position).gameObject.AddComponent<Door>();
         door.GetComponent<BoxCollider>().size = new Vector3(1f, 2f, 0.1f);
         door.tag = "Door";
-        Sound("Handle down", door.transform);
-        Sound("Handle up", door.transform);
+        if (handleSounds)
+        {
+            Sound("Handle down", door.transform);
+            Sound("Handle up", door.transform);
+        }
         door.handle = Host.Add<Transform>("Handle", door.transform).gameObject;
         door.handleDir = Door.HandleDirection.z;
         door.handleAngle = new Vector2(0f, 45f);
@@ -419,6 +422,13 @@ public class ItemTests : GameTest
         GameLoop.Step();
         Assert.Null(spring.connectedBody);
         Assert.False(slide.isPlaying);
+
+        // A door whose only child is its handle presses it without sounds.
+        Door bare = SwingDoor(new Vector3(20f, 1f, 1.5f), false);
+        ClickFrom(level, 20f, true);
+        GameLoop.Run(0.8f);
+        Assert.Equal(45f, bare.handle.transform.localEulerAngles.z, 1);
+        GameLoop.ReleaseMouse(0);
     }
 
     /// <summary>Puts the player at x, facing along +z, and clicks (or holds) on what the view's centre meets.</summary>
