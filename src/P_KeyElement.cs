@@ -72,11 +72,10 @@ public class P_KeyElement : MonoBehaviour
     {
         if(state == State.RotZ)
         {
-            // The check is an open interval of plus or minus 1 degree; a rotY near 0 or 360 may
-            // never match because localEulerAngles wraps.
-            if(transform.localEulerAngles.z > rotY - 1)
+            // The check is an open interval of plus or minus 1 degree, taken across the wrap at 360.
+            if(Mathf.DeltaAngle(rotY, transform.localEulerAngles.z) > -1)
             {
-                if(transform.localEulerAngles.z < rotY + 1)
+                if(Mathf.DeltaAngle(rotY, transform.localEulerAngles.z) < 1)
                 {
                     keyController.AddPart(this);
                 }
@@ -84,9 +83,9 @@ public class P_KeyElement : MonoBehaviour
         }
         else if(state == State.RotY)
         {
-            if (transform.localEulerAngles.y > rotY - 1)
+            if (Mathf.DeltaAngle(rotY, transform.localEulerAngles.y) > -1)
             {
-                if (transform.localEulerAngles.y < rotY + 1)
+                if (Mathf.DeltaAngle(rotY, transform.localEulerAngles.y) < 1)
                 {
                     keyController.AddPart(this);
                 }

@@ -329,6 +329,9 @@ public class PuzzleTests : GameTest
             parts[i].state = P_KeyElement.State.RotZ;
             parts[i].rotY = 45f * (i + 1);
         }
+        // The last part stands at 225 degrees and is solved at 0, past the wrap at 360.
+        parts[2].transform.localEulerAngles = new Vector3(0f, 0f, 225f);
+        parts[2].rotY = 0f;
         room.gameObject.SetActive(true);
         Material firstPart = parts[0].GetComponent<MeshRenderer>().material;
         Color ownColor = firstPart.color;
