@@ -195,7 +195,6 @@ public class ConsoleController : MonoBehaviour {
                         animator.SetTrigger("Close");
                     }
                 }
-                isPlaced = !isPlaced;
             }else if (type == Type.single)
             {
                 if (ItemsDB._instance.CheckOwnedItem(neededItemId))
