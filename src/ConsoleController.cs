@@ -63,6 +63,7 @@ public class ConsoleController : MonoBehaviour {
         }
         startPos = consoleKey.transform.localPosition;
         startRot = consoleKey.transform.localRotation;
+        rotTarget = startRot;
 
         // An inside quadruple console begins already turned, with its collider off.
         if (type == Type.quadruple && inside)
