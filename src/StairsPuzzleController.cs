@@ -65,6 +65,7 @@ public class StairsPuzzleController : MonoBehaviour
                 }
                 else
                 {
+                    CursorController._instance.SetInventoryNormalCursor();
                     if (currentHighlight != null)
                     {
                         currentHighlight.ChangeColorOnMouseExit();
