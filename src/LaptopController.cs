@@ -155,13 +155,14 @@ public class LaptopController : MonoBehaviour
     {
         if (menuIsHidden)
         {
-            // The trigger fires only from the matching resting state, but the flag still toggles,
-            // so the two can drift apart when clicked mid-animation.
+            // The trigger fires only from the matching resting state, and the flag changes with
+            // it, so a click mid-animation does nothing.
             AnimatorStateInfo asi = menuStartAnim.GetCurrentAnimatorStateInfo(0);
 
             if (asi.IsName("menuStart_hidden"))
             {
                 menuStartAnim.SetTrigger("Show");
+                menuIsHidden = false;
             }
         }
         else
@@ -169,11 +170,9 @@ public class LaptopController : MonoBehaviour
             if (menuStartAnim.GetCurrentAnimatorStateInfo(0).IsName("menuStart_showed"))
             {
                 menuStartAnim.SetTrigger("Hide");
+                menuIsHidden = true;
             }
         }
-
-        // Toggled whether or not a trigger was sent.
-        menuIsHidden = !menuIsHidden;
     }
 
     public void EnableStartMenu(bool hide)
