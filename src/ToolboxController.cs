@@ -43,7 +43,7 @@ public class ToolboxController : MonoBehaviour {
                     if (hit.collider == padlockCollider)
                     {
                         // Near clip drops to 0.01 so the close-up padlock is not clipped;
-                        // ExitPadlockMode restores 0.3 after 0.5 s.
+                        // ExitPadlockMode or the solve restores 0.3 after 0.5 s.
                         Camera.main.nearClipPlane = .01f;
 
                         ItemsController._instance.canRotate = false;
@@ -96,6 +96,7 @@ public class ToolboxController : MonoBehaviour {
             }
 
             // From ExitPadlockMode
+            Invoke("ChangeCameraNear", .5f);
             ItemsController._instance.putDownAction = null;
             ItemPanelContoller._instance.ChangeButtons2();
             ItemsController._instance.elementsCurrentPanel = ItemsController.ElementsCurrentPanel.use;
