@@ -20,7 +20,7 @@ public class P_LightMachine : MonoBehaviour
     public LayerMask mask;
     public DragRigidbody dragRigidbody;
     private float maxRayDistance = 10f;
-    private bool blockadeChangeCursor;
+    private bool blockadeChangeCursor = true;
 
     public void RemoveMachine(P_LightController lightController)
     {
