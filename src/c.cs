@@ -17,8 +17,8 @@ public class c : MonoBehaviour {
             Debug.Log("g");
              // Each object flips its own state, so if a and b start opposite they stay opposite;
              // if both start equal they toggle together.
-             a.SetActive(!a.activeInHierarchy);
-            b.SetActive(!b.activeInHierarchy);
+             a.SetActive(!a.activeSelf);
+            b.SetActive(!b.activeSelf);
         }
 	}
 }
