@@ -20,8 +20,8 @@ public class EnabledCursor : MonoBehaviour
     {
         if (Input.GetKeyDown(KeyCode.C)) {
             Debug.Log("c");
-            // Uses activeInHierarchy, so if a parent is hidden this always tries to switch go on.
-            go.SetActive(!go.activeInHierarchy);
+            // Uses activeSelf, so go toggles even while a parent is hidden.
+            go.SetActive(!go.activeSelf);
         }
     }
 }
