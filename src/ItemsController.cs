@@ -742,6 +742,7 @@ public class ItemsController : MonoBehaviour {
 
 	//! Item to put a mask
 	public void PutMask(){
+		StopDetectingText ();
 		CursorController._instance.LockCursor ();
 		ItemPanelContoller._instance.SetShowing (false);
 		ItemPanelContoller._instance.HidePanel ();

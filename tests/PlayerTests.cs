@@ -401,6 +401,8 @@ public class PlayerTests : GameTest
         mask.gameObject.AddComponent<IsMask>().type = IsMask.Type.eyeMask;
         mask.id = 13;
         mask.haveText = true;
+        mask.itemTextCollider = Thing<BoxCollider>("Label", new Vector3(0f, 1.7f, 1.55f), Vector3.one * 0.1f);
+        mask.itemTextCollider.transform.parent = mask.transform;
         Animator arms = level.arms.GetComponent<Animator>();
         GameLoop.Run(1f);
         GameLoop.Tap(KeyCode.Mouse0);
@@ -412,6 +414,7 @@ public class PlayerTests : GameTest
         GameLoop.Run(1f);
         Assert.True(level.eyeMask.owned);
         Assert.False(mask);
+        Assert.Equal(0f, level.itemPanel.textElementsGroup.alpha);
         Assert.Equal(new[] { "WatchEyeMask" }, arms.Triggers);
         level.arms.EndAnimation();
         GameLoop.Run(2f);
