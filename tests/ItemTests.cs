@@ -46,6 +46,13 @@ public class ItemTests : GameTest
         Assert.Equal(1 << 9, level.camera.cullingMask);
         Assert.False(level.ray.enabled);
         Assert.False(level.fpc.enabled);
+        // Moving the mouse up with the right button held tips the item's top away.
+        GameLoop.PressMouse(1);
+        GameLoop.SetAxis("Mouse Y", 1f);
+        GameLoop.Step();
+        GameLoop.SetAxis("Mouse Y", 0f);
+        GameLoop.ReleaseMouse(1);
+        Assert.InRange(item.transform.up.z, 0.1f, 0.2f);
 
         GameLoop.Tap(KeyCode.Escape);
         GameLoop.Run(1.5f);
