@@ -221,6 +221,7 @@ public class ItemsController : MonoBehaviour {
 						itemsRay.enabled = true;
 					} else {
 						PausePanelController._instance.canOpenPausePanel = true;
+						ObjectivesPanelController._instance.canOpenObjectivesPanel = true;
 					}
 					if (destroyMask){
 						currentItemScript.GetMask = null;
