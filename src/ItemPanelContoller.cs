@@ -6,7 +6,7 @@ using UnityEngine.Events;
 /// <summary>
 /// Drives the inspection screen fades. One element group and one button group are current and fade
 /// to a shared target, while the previous pair fades out and is deactivated once the current
-/// elements group reaches its target.
+/// elements group (or, without one, the current buttons group) reaches its target.
 /// </summary>
 public class ItemPanelContoller : MonoBehaviour
 {
@@ -88,10 +88,12 @@ public class ItemPanelContoller : MonoBehaviour
 
     void Update()
     {
-        // Completion is judged only on currentElementsGroup, so the button groups must reach their
-        // target no later than it does, which holds when they share the same start alpha.
+        // Completion is judged on currentElementsGroup, or on currentButtonsGroup when the universal
+        // button has no elements group, so the other groups must reach their target no later than
+        // it does, which holds when they share the same start alpha.
         if (fading)
         {
+            CanvasGroup judgedGroup = currentElementsGroup != null ? currentElementsGroup : currentButtonsGroup;
             if (currentElementsGroup != null)
             {
                 currentElementsGroup.alpha =
@@ -117,12 +119,12 @@ public class ItemPanelContoller : MonoBehaviour
             // A 0.001 tolerance ends the fade even if MoveTowards leaves a tiny float gap.
             if (currentElementsAlphaTarget > 0)
             {
-                if (currentElementsGroup != null && currentElementsGroup.alpha >= currentElementsAlphaTarget - 0.001f)
+                if (judgedGroup != null && judgedGroup.alpha >= currentElementsAlphaTarget - 0.001f)
                 {
                     fading = false;
                     EnableButtons();
                 }
-            }else if(currentElementsGroup.alpha <= currentElementsAlphaTarget + 0.001f)
+            }else if(judgedGroup.alpha <= currentElementsAlphaTarget + 0.001f)
             {
                 fading = false;
                 EnableButtons();
@@ -182,7 +184,10 @@ public class ItemPanelContoller : MonoBehaviour
         if (!showing)
         {
             currentButtonsGroup.gameObject.SetActive(false);
-            currentElementsGroup.gameObject.SetActive(false);
+            if (currentElementsGroup != null)
+            {
+                currentElementsGroup.gameObject.SetActive(false);
+            }
         }
     }
 
@@ -431,6 +436,12 @@ public class ItemPanelContoller : MonoBehaviour
 
         currentButtonsGroup = universalElementsGroup;
         currentElementsGroup = null;
+
+        // Same rule as ChangeButtons: a repeated group must not be faded out or deactivated.
+        if (previousButtonsGroup == currentButtonsGroup)
+        {
+            previousButtonsGroup = null;
+        }
 
         // Localized texts are used when a DataContainer exists, otherwise UIController texts with
         // the same id.

@@ -465,6 +465,7 @@ public class PuzzleTests : GameTest
         Assert.Equal(0.01f, level.camera.nearClipPlane, 3);
         Assert.False(level.items.canRotate);
         Assert.True(level.itemPanel.universalElementsGroup.gameObject.activeSelf);
+        Assert.False(level.itemPanel.singleBtnElementsGroups.gameObject.activeSelf);
 
         foreach (int dial in new[] { 0, 2, 2 })
         {
