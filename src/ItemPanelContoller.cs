@@ -454,7 +454,8 @@ public class ItemPanelContoller : MonoBehaviour
             btn.GetComponent<Text>().text = UIController._instance.texts[btnTextId];
         }
 
-        // Listeners pile up. Each call adds another one without removing the earlier ones.
+        // The button runs only the latest action; earlier ones are removed.
+        btn.onClick.RemoveAllListeners();
         btn.onClick.AddListener(action);
         currentButtonsGroup.gameObject.SetActive(true);
         currentButtonsGroup.blocksRaycasts = true;

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: UnityEngine.Events (UnityAction and UnityEvent with real
-// runtime listeners: AddListener, Invoke).
+// runtime listeners: AddListener, RemoveAllListeners, Invoke).
 using System;
 using System.Collections.Generic;
 
@@ -14,6 +14,7 @@ namespace UnityEngine.Events
         internal readonly List<Delegate> listeners = new List<Delegate>();
 
         internal void Add(Delegate call) { if (call != null) listeners.Add(call); }
+        public void RemoveAllListeners() { listeners.Clear(); }
         // A copy of the listeners, as Unity prepares its call list before calling it.
         internal Delegate[] Calls() { return listeners.ToArray(); }
 
