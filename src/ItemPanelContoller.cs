@@ -392,8 +392,8 @@ public class ItemPanelContoller : MonoBehaviour
     }
 
     /// <summary>
-    /// Destroys every entry with the id but keeps them in the list, so the list can hold destroyed
-    /// components afterwards.
+    /// Destroys every entry with the id and drops them from the list, so a later call with the same
+    /// id meets only live entries.
     /// </summary>
     public void DestroyTakedItem(int _id)
     {
@@ -404,6 +404,7 @@ public class ItemPanelContoller : MonoBehaviour
                 Destroy(item.gameObject);
             }
         }
+        collectedItemsOnGrid.RemoveAll(item => item.id == _id);
     }
 
     public void HideItemGrid()
