@@ -113,8 +113,12 @@ public class DragRigidbody : MonoBehaviour
     public void DropObject() {
         if (m_SpringJoint!=null)
         {
-            // Detaching here leaves the raised drag in place until the coroutine's release step
-            // runs.
+            // The saved drag is restored here, as the coroutine's release step finds no body.
+            if (m_SpringJoint.connectedBody)
+            {
+                m_SpringJoint.connectedBody.drag = oldDrag;
+                m_SpringJoint.connectedBody.angularDrag = oldAngularDrag;
+            }
             m_SpringJoint.connectedBody = null;
         }
         if (WatcherController._instance != null)

@@ -967,7 +967,7 @@ public class MonsterTests : GameTest
         WatcherController guards = Guards();
         HeadWatcher cultist = Cultist(level, new Vector3(3f, 0f, 6f), 2, 1);
         cultist.transform.rotation = Quaternion.Euler(0f, 200f, 0f);
-        DoorAhead();
+        Door door = DoorAhead();
         GameLoop.Run(1f);
 
         GameLoop.PressMouse(0);
@@ -990,6 +990,7 @@ public class MonsterTests : GameTest
         Assert.True(guards.gameOver);
         Assert.Equal("Cultist 2 hard warning", level.tipBox.tipBox.text);
         Assert.Equal(GameManager.PlayerState.caught, level.gameManager.playerState);
+        Assert.Equal(0f, door.GetComponent<Rigidbody>().drag);
     }
 
     [Fact]
