@@ -222,14 +222,14 @@ public class Item : MonoBehaviour
 
     public void PutDownItem()
     {
+        if(objective != null && objective.mainObjective)
+        {
+            objective.OnItem();
+            objective = null;
+        }
+
         if (state == ActiveState.onPutDown)
         {
-            if(objective != null && objective.mainObjective)
-            {
-                objective.OnItem();
-                objective = null;
-            }
-            
             if (activatedObject != null && !activated)
             {
                 Invoke(nameof(ActivateObject), timeToActive);

@@ -363,6 +363,7 @@ public class ProgressTests : GameTest
         item.transform.position = new Vector3(0f, 1.7f, 2.5f);
         item.gameObject.AddComponent<BoxCollider>().size = Vector3.one * 0.3f;
         item.id = 5;
+        item.state = Item.ActiveState.onHit;
         item.gameObject.AddComponent<Objective>().mainObjective = true;
         item.GetComponent<Objective>().type = Objective.Type.onItem;
         item.GetComponent<Objective>().objectiveId = 4;
