@@ -63,13 +63,12 @@ public class DiaryBookController : MonoBehaviour
 
     public void CurrentCollider(int id, bool second)
     {
-        // Clears the list before the comparison below, so that check always uses a count of 0 and
-        // only matches id -1.
+        // On the last page a forward turn leaves no next page.
         colliders.Clear();
         prev = -1;
         next = -1;
 
-        if(id == colliders.Count - 1)
+        if(id == bookElements.Count - 1)
         {
             if(second)
             {
@@ -123,7 +122,7 @@ public class DiaryBookController : MonoBehaviour
         }
 
         // Past the last page no text is detected.
-        if (next == bookElements.Count)
+        if (next == -1)
         {
             ItemsController._instance.StopDetectingText();
         }

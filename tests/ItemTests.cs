@@ -325,6 +325,7 @@ public class ItemTests : GameTest
             Assert.Equal(texts[t], level.itemPanel.itemText.text);
             Assert.Equal(clickable[t], diary.bookElements.ConvertAll(page => page.myCollider.enabled).ToArray());
         }
+        Assert.Equal(2, cover.pivot.GetComponent<Item>().id);
         Assert.Equal(6, diary.changePageAudio.OneShots.Count);
         Assert.Single(level.mainObjectives.GetComponent<AudioSource>().OneShots);
 
