@@ -151,8 +151,11 @@ public class UniversalMover : MonoBehaviour
     // save player camera transform
     private void SavePlayerTransform()
     {
-        // A new empty GameObject stores the pose; one is created on every entry.
-        savedTransform = new GameObject();
+        // An empty GameObject stores the pose; it is made on the first entry and reused.
+        if (savedTransform == null)
+        {
+            savedTransform = new GameObject();
+        }
 
         if (playerCamera == null)
         {
