@@ -408,7 +408,7 @@ public class CadrsController : MonoBehaviour {
             musicBox.enabled = true;
 
         if (gameManager == null) { gameManager = GameManager._instance; }
-        if (gameManager.playerState == GameManager.PlayerState.normal) blackScreen.Fade(0.7f, 0);
+        if (blackScreen != null && gameManager.playerState == GameManager.PlayerState.normal) blackScreen.Fade(0.7f, 0);
 
         if (displacementPoint != null) {
             Transform player = GameObject.FindGameObjectWithTag("Player").transform;
