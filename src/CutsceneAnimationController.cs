@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -29,6 +30,7 @@ public class CutsceneAnimationController : MonoBehaviour
     private bool changingLayerWeight = false;
 
     private float layerWeightTarget;
+    private int layerId;
     private int stateNumber = 0;
 
     // Use this for initialization
@@ -54,11 +56,12 @@ public class CutsceneAnimationController : MonoBehaviour
 
     void StartAnimations()
     {
-        // Blending and ActiveOtherAnimator read this field, so a later state starting meanwhile
-        // redirects them to its own layer and animator.
+        // The blended layer and the other animator are kept apart from this field, so a later state
+        // starting meanwhile does not redirect them.
         currentState = currentStates[stateNumber];
         if(currentState.layerId != -1)
         {
+            layerId = currentState.layerId;
             layerWeightTarget = 1f;
             changingLayerWeight = true;
             Invoke("ReturnLayerWeight", currentState.returnWeightTime);
@@ -71,7 +74,7 @@ public class CutsceneAnimationController : MonoBehaviour
 
         if(currentState.otherAnimator != null)
         {
-            Invoke("ActiveOtherAnimator", currentState.invokeOtherAnimatorTime);
+            StartCoroutine(ActiveOtherAnimator(currentState));
         }
         // Each state schedules the next, so delays add up: 1, 2 and 0.5 start the states at 1, 3
         // and 3.5 s.
@@ -83,9 +86,10 @@ public class CutsceneAnimationController : MonoBehaviour
   
     }
 
-    void ActiveOtherAnimator()
+    IEnumerator ActiveOtherAnimator(StateSettings state)
     {
-        currentState.otherAnimator.enabled = true;
+        yield return new WaitForSeconds(state.invokeOtherAnimatorTime);
+        state.otherAnimator.enabled = true;
     }
 
     public void ReturnLayerWeight()
@@ -101,8 +105,8 @@ public class CutsceneAnimationController : MonoBehaviour
         {
             // Weight moves 0.8 per second, taking 1.25 s from 0 to 1. With returnWeightTime 1 it
             // turns back near 0.8.
-            float currentWeight = Mathf.MoveTowards(animator.GetLayerWeight(currentState.layerId), layerWeightTarget, UnityEngine.Time.deltaTime * 0.8f);
-            animator.SetLayerWeight(currentState.layerId, currentWeight);
+            float currentWeight = Mathf.MoveTowards(animator.GetLayerWeight(layerId), layerWeightTarget, UnityEngine.Time.deltaTime * 0.8f);
+            animator.SetLayerWeight(layerId, currentWeight);
 
             // Stops within 0.01 of the target.
             if (layerWeightTarget == 1)

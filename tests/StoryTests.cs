@@ -69,6 +69,11 @@ public class StoryTests : GameTest
         CutsceneAnimationController timeline = actors.AddComponent<CutsceneAnimationController>();
         timeline.animator = actors.AddComponent<Animator>();
         timeline.currentStates = new List<StateSettings> { new StateSettings { triggerName = "Talk", invokeTime = 1f }, new StateSettings { triggerName = "Leave", invokeTime = 2f } };
+        // The first state also blends in a layer and wakes another animator after the second has begun.
+        timeline.currentStates[0].layerId = 1;
+        timeline.currentStates[0].returnWeightTime = 1.5f;
+        Animator other = timeline.currentStates[0].otherAnimator = Still("Other actor", Vector3.zero);
+        timeline.currentStates[0].invokeOtherAnimatorTime = 2.5f;
         GameObject door = cutscene.activatedObjectAfterCutscene = Hidden("Door");
         Color ambient = RenderSettings.ambientLight;
         Vector3 eyes = level.camera.transform.localPosition;
@@ -94,6 +99,8 @@ public class StoryTests : GameTest
         lastFrame.EndCutsceneInLastFrame();
         GameLoop.Run(1.5f);
         Assert.Equal(1f, Black);
+        Assert.True(other.enabled);
+        Assert.Equal(0f, timeline.animator.GetLayerWeight(1));
         Assert.True(PlayerLocked);
         GameLoop.Run(0.6f);
         Assert.True(PlayerFree);
@@ -104,6 +111,16 @@ public class StoryTests : GameTest
         Assert.False(actors.activeSelf);
         Assert.True(door.activeSelf);
         Assert.True(level.pause.canOpenPausePanel);
+
+        // Played again without a black screen, the animation's own end call frees the player too.
+        cutscene.setBlackScreen = false;
+        cutscene.blackScreen = null;
+        cutscene.ActiveCutscene(0f);
+        GameLoop.Run(0.5f);
+        Assert.True(PlayerLocked);
+        lastFrame.EndCutsceneInLastFrameWhenSkip();
+        GameLoop.Step();
+        Assert.True(PlayerFree);
     }
 
     [Fact]
