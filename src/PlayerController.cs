@@ -85,9 +85,8 @@ public class PlayerController : MonoBehaviour
             {
                 DamageEffect();
                 VoiceController._instance.PlayDamageAudio();
+                InvokeRepeating("AddHealth", addHealthTime, addHealthTime);
             }
-            // Also runs after Death, restarting the regen that was just cancelled.
-            InvokeRepeating("AddHealth", addHealthTime, addHealthTime);
         }
     }
 

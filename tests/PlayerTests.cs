@@ -197,6 +197,7 @@ public class PlayerTests : GameTest
         Assert.False(level.ray.enabled);
         Assert.False(level.blackScreen.deathScreen.activeSelf);
         GameLoop.Run(1.6f);
+        Assert.InRange(grain.intensityMultiplier, 0f, 10f);
         Assert.True(level.blackScreen.deathScreen.activeSelf);
         Assert.True(level.blackScreen.deathStatement.transform.parent.gameObject.activeSelf);
         Assert.Equal("You died", level.blackScreen.deathStatement.text);
