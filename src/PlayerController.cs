@@ -181,8 +181,9 @@ public class PlayerController : MonoBehaviour
         Vector3 pDirection = Camera.main.transform.forward; // Player Direction
         Quaternion rot = Quaternion.identity;
         rot = Quaternion.LookRotation(pDirection);
-        // Keeps only the y and z parts of the look quaternion for the spawned body's rotation.
-        Quaternion rotation = new Quaternion(0, rot.y, rot.z, 0);
+        // Keeps only the yaw of the look rotation, so the spawned body stands upright facing the
+        // player's way.
+        Quaternion rotation = Quaternion.Euler(0, rot.eulerAngles.y, 0);
         // Spawned at the camera parent's position; the camera then eases onto the body's head in
         // FixedUpdate.
         GameObject ins = Instantiate(animationBody, playerCamera.transform.parent.transform.position, rotation);     // Instantiate in front of player with his rotation

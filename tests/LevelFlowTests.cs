@@ -217,7 +217,14 @@ public class LevelFlowTests : GameTest
 
         GameLoop.Reset(dataPath);
         level = Level();
+        GameLoop.SetAxis("Mouse X", 1f);
+        GameLoop.Run(0.1f);
+        GameLoop.SetAxis("Mouse X", 0f);
+        GameLoop.Run(0.5f);
         level.player.Caught();
+        // The body that takes the camera faces the player's way.
+        Transform body = Object.FindObjectOfType<AnimationBodyController>().transform;
+        Assert.True(Vector3.Distance(level.player.transform.forward, body.forward) < 0.01f);
         GameLoop.Run(3.4f);
         Assert.False(level.blackScreen.deathScreen.activeSelf);
         GameLoop.Run(0.2f);
