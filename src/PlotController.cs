@@ -63,9 +63,9 @@ public class PlotController : MonoBehaviour
         }
     }
 
-    private void Start()
+    private void Awake()
     {
-        // Set in Start, so a Plot calling in its own Start may still see null, depending on order.
+        // Set in Awake, so a Plot calling in its own Start always finds it.
         _instance = this;
     }
 

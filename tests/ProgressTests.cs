@@ -490,9 +490,10 @@ public class ProgressTests : GameTest
     [Fact]
     public void StoryBeatsPlayTheirVoiceAndSubtitleOnceAndATargetedOneTurnsTheLockedPlayer()
     {
+        // A beat that plays at the level's load may start before the level's own objects.
+        StoryBeat(Plot.Type.onAwake, 0, new Vector3(0f, -20f, 0f));
         var level = new LevelScene();
         AudioSource voice = level.voice.GetComponent<AudioSource>();
-        StoryBeat(Plot.Type.onAwake, 0, new Vector3(0f, -20f, 0f));
         Plot ray = StoryBeat(Plot.Type.ray, 2, new Vector3(0f, 0.2f, 1.5f));
         ((BoxCollider)ray.GetComponent<Collider>()).size = Vector3.one * 0.3f;
         Item item = Host.Add<Item>("Item 5", null);
