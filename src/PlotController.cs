@@ -188,9 +188,11 @@ public class PlotController : MonoBehaviour
 
             if(id == -1)
             {
-                // Plots without an id always unlock after unlockTime, even when unlockTime is -1.
+                // Plots without an id always unlock after unlockTime, even when unlockTime is -1;
+                // like an animated target, a target turned to gives the look back then.
                 Invoke("UnlockPlayer", unlockTime);
                 this.unlockPlayer = false;
+                anim = plotTarget != null;
                 return;
             }
         }

@@ -566,5 +566,15 @@ public class ProgressTests : GameTest
         GameLoop.Run(1f);
         Assert.True(level.fpc.enabled);
         Assert.True(level.ray.enabled);
+
+        // A plot without an id holds the player for its unlock time too, then gives the look back.
+        Plot plain = StoryBeat(Plot.Type.trigger, -1, Vector3.zero);
+        plain.unlockTime = 2f;
+        plain.target = Host.Add<Transform>("Window", null);
+        plain.target.position = new Vector3(5f, 1.7f, 0f);
+        GameLoop.Run(1.5f);
+        Assert.True(level.fpc.lockCam);
+        GameLoop.Run(1f);
+        Assert.False(level.fpc.lockCam);
     }
 }
