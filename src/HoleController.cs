@@ -126,8 +126,8 @@ public class HoleController : MonoBehaviour
         //Set Black screen
         BlackScreen._instance.SetBlackScreen();
 
-        //kill player
-        PlayerController._instnace.TakeDamage(monster.transform, 11);
+        //kill player; without a monster the hit comes from the hole
+        PlayerController._instnace.TakeDamage(monster != null ? monster.transform : transform, 11);
     }
 
     //Set holesController and delay

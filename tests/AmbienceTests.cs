@@ -587,5 +587,24 @@ public class AmbienceTests : GameTest
         GameLoop.Run(1.6f);
         Assert.Equal(1f, level.blackScreen.GetComponent<CanvasGroup>().alpha);
         Assert.True(level.player.isDead);
+
+        // A hole without a monster kills the player as well.
+        GameLoop.Reset(dataPath);
+        LevelScene again = new LevelScene();
+        GameLoop.Run(2.5f);
+        holes = Hidden("Holes");
+        holes.AddComponent<HolesController>();
+        BoxCollider pit = Host.Add<BoxCollider>("Hole", holes.transform);
+        pit.isTrigger = true;
+        pit.size = new Vector3(2f, 2f, 2f);
+        pit.transform.position = new Vector3(0f, 1f, 2.8f);
+        HoleController alone = pit.gameObject.AddComponent<HoleController>();
+        alone.lookAtTarget = pit.transform;
+        alone.playerTransform = again.player.transform;
+        alone.cameraTransform = again.camera.transform;
+        holes.SetActive(true);
+        Walk(0.6f);
+        GameLoop.Run(2.1f);
+        Assert.True(again.player.isDead);
     }
 }
