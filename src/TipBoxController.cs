@@ -85,6 +85,8 @@ public class TipBoxController : MonoBehaviour {
 
         if (showSubtitles)
         {
+            // A tip's fade still running would take the subtitle with it.
+            isLerping = false;
             tipBox.text = _text;
             tipBox.color = new Color(tipBox.color.r, tipBox.color.g, tipBox.color.b, 1);
         }

@@ -446,6 +446,11 @@ public class PlayerTests : GameTest
         GameLoop.Tap(KeyCode.Q);
         Assert.Empty(arms.Triggers);
         Assert.Equal("You cannot take off the mask now", level.tipBox.tipBox.text);
+        // A subtitle given while the tip fades out stays shown.
+        GameLoop.Run(2.2f);
+        level.tipBox.SetSubtitles("Plot 0", 3f);
+        GameLoop.Run(1f);
+        Assert.Equal(1f, level.tipBox.tipBox.color.a);
 
         Walk(level, 1f, KeyCode.W);
         PutOnTheMask(level);
