@@ -115,15 +115,15 @@ public class ChangeWorld : MonoBehaviour
             int side = -1;
             side = PortalSide(currentPortal.transform);
 
-            // For portals on the player's right side, the center point is turned 180 degrees so
-            // the camera faces through.
+            // For portals on the player's right side, the camera's target is the center point
+            // turned 180 degrees so the camera faces through.
+            Quaternion centerRotation = currentPortal.centerPoint.rotation;
             if (side == -1)
             {
-                currentPortal.centerPoint.eulerAngles = new Vector3(currentPortal.centerPoint.eulerAngles.x
-                    , currentPortal.centerPoint.eulerAngles.y + 180, currentPortal.centerPoint.eulerAngles.z);
+                centerRotation = Quaternion.Euler(0, 180, 0) * centerRotation;
             }
 
-            SetTarget(currentPortal.transform.localPosition, currentPortal.centerPoint.rotation);
+            SetTarget(currentPortal.transform.localPosition, centerRotation);
 
             currentPortal.transform.SetParent(null);
         }
