@@ -56,11 +56,13 @@ public class LoadAssets : MonoBehaviour
 
     public void Unload()
     {
+        StopAllCoroutines();
         StartCoroutine(DeactivateObjects());
     }
 
     public void Load()
     {
+        StopAllCoroutines();
         StartCoroutine(ActivateObjects());
     }
 

@@ -574,6 +574,7 @@ public class PlayerTests : GameTest
         there.gameObject.AddComponent<FirstPortal>().changeWorld = changeWorld;
         LoadAssets dark = Loader("Dark world", new Vector3(0f, 1000f, 5010f), true, out GameObject darkRoom);
         LoadAssets normal = Loader("Normal world", new Vector3(0f, 0f, 10f), false, out GameObject normalRoom);
+        GameObject normalHall = Host.Add<Transform>("Normal world hall", normalRoom.transform.parent).gameObject;
         there.loadedAssets = back.unloadedAssets = dark;
         there.unloadedAssets = back.loadedAssets = normal;
         AudioSource music = level.music.GetComponent<AudioSource>();
@@ -624,6 +625,13 @@ public class PlayerTests : GameTest
         Assert.False(darkRoom.activeSelf);
         Assert.True(level.fpc.enabled);
         Assert.InRange(Walk(level, 1f, KeyCode.S), 2.4f, 2.55f);
+
+        // A load called while an unload is still going takes over from it.
+        normal.Unload();
+        normal.Load();
+        GameLoop.Run(0.5f);
+        Assert.True(normalRoom.activeSelf && normalHall.activeSelf);
+        Assert.Equal(Vector3.zero, normalHall.transform.position);
     }
 
     [Fact]
