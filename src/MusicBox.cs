@@ -84,6 +84,8 @@ public class MusicBox : MonoBehaviour {
         targetVolume = 0;
 
         timeStartedLerping = Time.time;
+        changeEnviroAudio = false;
+        changingWorld = true;
         isLerping = true;
     }
 

@@ -102,6 +102,14 @@ public class AmbienceTests : GameTest
         Assert.Equal(0.4f, music.volume, 1);
         Assert.True(level.music.isNormalWorld);
         Assert.Empty(Object.FindObjectsOfType<MusicController>());
+
+        // Back to the normal world while the way to the dark one still fades.
+        MusicZone(17f, MusicController.State.darkWorldMusic);
+        MusicZone(20f, MusicController.State.normalWorldMusic);
+        Walk(1.4f);
+        GameLoop.Run(7f);
+        Assert.Equal(Clip("Garden"), music.clip);
+        Assert.Equal(0.4f, music.volume, 1);
     }
 
     [Fact]
