@@ -39,7 +39,7 @@ public class MusicBox : MonoBehaviour {
     bool changingWorld = true;
     bool changeEnviroAudio;
 
-    void Start()
+    void Awake()
     {
         _instance = this;
         worldSource = GetComponent<AudioSource>();

@@ -110,6 +110,15 @@ public class AmbienceTests : GameTest
         GameLoop.Run(7f);
         Assert.Equal(Clip("Garden"), music.clip);
         Assert.Equal(0.4f, music.volume, 1);
+
+        // A zone that acts at the scene's start, before the music box's own Start.
+        GameLoop.Reset(dataPath);
+        MusicController cellar = MusicZone(-20f, MusicController.State.onMusic, Clip("Cellar"));
+        cellar.atStart = true;
+        var next = new LevelScene();
+        cellar.musicBox = next.music;
+        GameLoop.Run(4f);
+        Assert.Equal(Clip("Cellar"), next.music.GetComponent<AudioSource>().clip);
     }
 
     [Fact]
