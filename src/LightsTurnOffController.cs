@@ -61,9 +61,10 @@ public class LightsTurnOffController : MonoBehaviour
     {
         MusicBox._instance.TurnDown();
 
-        // Captured on each TurnOff, so a second TurnOff before TurnOn would store the dark colour
-        // as the one to restore.
-        startColor = RenderSettings.ambientLight;
+        // Not captured while a restore is pending, so a second TurnOff before TurnOn keeps the
+        // lit colour as the one to restore.
+        if (!IsInvoking("TurnOn"))
+            startColor = RenderSettings.ambientLight;
         RenderSettings.ambientLight = ambientColor;
 
         foreach (Material mat in emissionMaterials)

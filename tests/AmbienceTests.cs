@@ -402,6 +402,13 @@ public class AmbienceTests : GameTest
         Assert.True(GameManager._instance.ReachedPlot(1));
         GameLoop.Run(7f);
         Assert.Equal(0.4f, music.volume, 1);
+
+        // A second blackout before the first's restore still brings the lit ambient back.
+        Zone<LightsTurnOffEvent>("Second blackout zone", 3.5f).gameObject.SetActive(true);
+        Zone<LightsTurnOffEvent>("Third blackout zone", 5.5f).gameObject.SetActive(true);
+        Walk(1.2f);
+        GameLoop.Run(11f);
+        Assert.Equal(ambient, RenderSettings.ambientLight);
     }
 
     [Fact]
