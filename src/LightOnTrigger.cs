@@ -90,6 +90,8 @@ public class LightOnTrigger : MonoBehaviour
         foreach (LightController lightcontroller in lightControllers)
         {
             lightcontroller.enabled = false;
+            // A disabled component still runs its invokes, so the switching chain is stopped too.
+            lightcontroller.CancelInvoke("Switch");
         }
         foreach (GameObject mesh in activatedMesh)
         {

@@ -329,9 +329,15 @@ public class AmbienceTests : GameTest
         Assert.All(zone.activedLights, lamp => Assert.True(lamp.enabled && lamp.GetComponent<LightController>().enabled));
         Assert.False(zone.activedLights[1].transform.GetChild(0).gameObject.activeSelf);
         Assert.True(zone.activedLights[1].transform.GetChild(1).gameObject.activeSelf);
+        zone.activedLights[0].GetComponent<LightController>().switching = true;
         GameLoop.Run(4f);
         Assert.All(zone.activedLights, lamp => Assert.False(lamp.enabled || lamp.GetComponent<LightController>().enabled));
         Assert.True(zone.activedLights[1].transform.GetChild(0).gameObject.activeSelf);
+        for (int i = 0; i < 100; i++)
+        {
+            GameLoop.Step();
+            Assert.False(zone.activedLights[0].enabled);
+        }
     }
 
     [Fact]
