@@ -63,6 +63,7 @@ public class LightController : MonoBehaviour
         if (switching)
         {
             Switch();
+            switchBlockade = true;
         }
         if (moving)
         {
