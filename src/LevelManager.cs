@@ -125,6 +125,15 @@ public class LevelManager : MonoBehaviour
                
             }
         }
+
+        // With no saved ids the loop above never runs, so its triggers are disarmed here as well.
+        foreach (GameObject c in checkpoint.toggleObjects)
+        {
+            if (c.GetComponent<ToggleObjects>())
+            {
+                c.GetComponent<ToggleObjects>().actionUsed = true;
+            }
+        }
     }
 
     // indicates that npc already was talk

@@ -313,6 +313,17 @@ public class ProgressTests : GameTest
         Assert.Equal("00010", level.objectivesPanel.sideObjective_1);
         Assert.Equal("Objective 2", level.mainObjectives.pausePanelObjective.text);
         Assert.True(level.eyeMask.owned);
+
+        // A checkpoint saved before any switch was used disarms its switches too.
+        save.ToggleObjectsState.Clear();
+        new GameSave().Save(save);
+        GameLoop.Reset(dataPath);
+        run = new CheckpointLevel();
+        GameLoop.Run(1f);
+        GameLoop.Press(KeyCode.S);
+        GameLoop.Run(1f);
+        GameLoop.Release(KeyCode.S);
+        Assert.True(run.door.activeSelf);
     }
 
     [Fact]
