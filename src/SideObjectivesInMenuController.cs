@@ -307,7 +307,7 @@ public class SideObjectivesInMenuController : MonoBehaviour {
 					string timeText = nodeChildren[i].Attributes["time"].InnerText;
 					texts.Add(nodeChildren[i].Attributes["text"].InnerText);
 					// Each "time" is how many seconds its line stays before the next one is shown.
-					times.Add(float.Parse(timeText));
+					times.Add(float.Parse(timeText, System.Globalization.CultureInfo.InvariantCulture));
 				}
 			}
 		}

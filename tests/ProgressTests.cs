@@ -167,7 +167,11 @@ public class ProgressTests : GameTest
         Assert.False(stories.story2Button.interactable);
         Assert.False(stories.story3Button.interactable);
 
+        // Subtitle times are read the same on a system that writes decimals with a comma.
+        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
         stories.story1Button.onClick.Invoke();
+        System.Globalization.CultureInfo.CurrentCulture = culture;
         GameLoop.Run(1.2f);
         Assert.True(stories.videoRawImage.gameObject.activeSelf);
         Assert.True(stories.story1Movie.isPlaying);
