@@ -115,6 +115,9 @@ public class MenuScene
         var creditsRollIn = menuCamera.creditsInMain = creditsPanel.AddComponent<CreditsInMainMenu>();
         creditsRollIn.creditsPanel = creditsPanel;
         creditsRollIn.panel = creditsRoll.gameObject;
+        creditsRollIn.secondPanel = Add<RectTransform>("Credits second roll", creditsPanel.transform).gameObject;
+        creditsRollIn.animator = creditsRollIn.secondPanel.AddComponent<Animator>();
+        creditsRollIn.animator.enabled = false;
         creditsButton = Add<Button>("Credits", mainPanel);
         creditsButton.onClick.AddListener(menu.ShowCredits);
         creditsButton.onClick.AddListener(credits.StartMoving);

@@ -42,7 +42,7 @@ public class CreditsInMainMenu : MonoBehaviour {
     public void StartCredits()
     {
         movingPanel = true;
-
+        ActivePanel();
     }
 
     void SetAudio()

@@ -130,6 +130,9 @@ public class MenuFlowTests : GameTest
         GameLoop.Run(3f);
         Assert.False(views.creditsController.gameObject.activeSelf);
         Assert.True(views.menuPanelController.visible);
+        Assert.False(views.creditsInMain.animator.enabled);
+        GameLoop.Run(55f);
+        Assert.True(views.creditsInMain.animator.enabled);
     }
 
     /// <summary>The loading screen scene, "0_LoadingScreen": a panel per level with its description
