@@ -865,9 +865,9 @@ public class SettingsManager : MonoBehaviour
         qualitiesNames.Add(txtsDB.texts[106]);
         qualitiesNames.Add(txtsDB.texts[107]);
         qualitiesListbox.AddOptions(qualitiesNames);
-        // The quality level is reapplied here, which resets the per-level options that
-        // ApplyQualitySettings overrides.
-        QualitySettings.SetQualityLevel(currentQualityLevel);
+        // The quality level is reapplied here with the per-level options that override it, so
+        // the shadow and texture lists built next read the applied values.
+        ApplyQualitySettings();
         qualitiesListbox.value = currentQualityLevel;
     }
 
