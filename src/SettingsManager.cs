@@ -833,6 +833,7 @@ public class SettingsManager : MonoBehaviour
         invertX.isOn = invertXAxis;
         invertY.isOn = invertYAxis;
 
+        qualitiesListbox.value = currentQualityLevel;
         shadowsSettingsList.value = currentShadowQualityID;
         textureQualityList.value = currentTextureQualityID;
         anisotropicFilteringToggle.isOn = anisotropicFiltering;
