@@ -73,7 +73,10 @@ public class InitialPanelsController : MonoBehaviour
                     if (alphaTarget == 0)
                     {
                         canSkip = false;
-                        canvasGroup.gameObject.SetActive(false);
+                        if (canvasGroup != null)
+                        {
+                            canvasGroup.gameObject.SetActive(false);
+                        }
                     }
                 }
 
@@ -88,7 +91,10 @@ public class InitialPanelsController : MonoBehaviour
 
             if (canSkip && Input.GetKeyDown(KeyCode.Escape)){
                 unlockedKeyboard = false;
-                canvasGroup.alpha = 0;
+                if (canvasGroup != null)
+                {
+                    canvasGroup.alpha = 0;
+                }
                 canSkip = false;
                 MenuCameraController._instance.StartMenu();
                 canSkip = false;
