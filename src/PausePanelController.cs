@@ -245,8 +245,9 @@ public class PausePanelController : MonoBehaviour
         targetAlpha = 0;
         lastTime = Time.realtimeSinceStartup;
         fading = true;
-        // Adds a listener on every call, so repeated visits to options stack duplicate BackToMenu
-        // handlers on the back button.
+        // The listener is removed before it is added, so repeated visits to options keep one
+        // BackToMenu handler on the back button.
+        optionsBack.onClick.RemoveListener(BackToMenu);
         optionsBack.onClick.AddListener(BackToMenu);
     }
 

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: UnityEngine.Events (UnityAction and UnityEvent with real
-// runtime listeners: AddListener, RemoveAllListeners, Invoke).
+// runtime listeners: AddListener, RemoveListener, RemoveAllListeners, Invoke).
 using System;
 using System.Collections.Generic;
 
@@ -25,6 +25,7 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { Add(call); }
+        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
         public void Invoke() { foreach (Delegate d in Calls()) ((UnityAction)d)(); }
     }
 
