@@ -201,6 +201,7 @@ public class MenuManager : MonoBehaviour {
             // MoveTowards lands exactly on the target, so this is reached when alpha hits 1. The
             // check only suits fading up, which every caller requests.
             if (blackScreenGroup.alpha > targetAlpha - 0.001f) {
+                isLerping = false;
                 if (btnState == ButtonState.quit) {
                     Application.Quit();
                 } else if(btnState == ButtonState.newGame) {
