@@ -29,7 +29,7 @@ public class GameSave : MonoBehaviour
     {
         BinaryFormatter bf = new BinaryFormatter();
         bf.Binder = new SaveFileBinder();
-        FileStream file = File.Open(Application.persistentDataPath + "/game_data.sav", FileMode.Open);
+        using FileStream file = File.Open(Application.persistentDataPath + "/game_data.sav", FileMode.Open);
         GameSaveFile gsf = bf.Deserialize(file) as GameSaveFile;
         file.Close();
         return gsf;
