@@ -66,12 +66,12 @@ public class SettingSave : MonoBehaviour
 
 	/// <summary>
 	/// Throws if settings.xml is missing, so check FileSettingsExsist first; a malformed file
-	/// throws from Deserialize and leaves the stream open.
+	/// throws from Deserialize, and the stream is closed either way.
 	/// </summary>
 	public PublicSettingsFile Load(){
 
     	XmlSerializer deserializer = new XmlSerializer(typeof(PublicSettingsFile));
-    	FileStream stream = File.Open( Application.persistentDataPath + "/settings.xml",FileMode.Open);
+    	using FileStream stream = File.Open( Application.persistentDataPath + "/settings.xml",FileMode.Open);
         PublicSettingsFile file = deserializer.Deserialize(stream) as PublicSettingsFile;
         stream.Close();
         return file;
@@ -85,7 +85,7 @@ public class SettingSave : MonoBehaviour
     public PublicSettingsFile LoadDefaults(){
 
     	XmlSerializer deserializer = new XmlSerializer(typeof(PublicSettingsFile));
-    	FileStream stream = File.Open(Application.persistentDataPath + "/settings_default.xml",FileMode.Open);
+    	using FileStream stream = File.Open(Application.persistentDataPath + "/settings_default.xml",FileMode.Open);
         PublicSettingsFile file = deserializer.Deserialize(stream) as PublicSettingsFile;
         stream.Close();
         return file;
