@@ -92,7 +92,7 @@ public class InputSettingsController
     private List<Entry> LoadFile(string filePath)
     {
         XmlSerializer xmlSerializer = new XmlSerializer(typeof(PublicInputSettings));
-        FileStream file = File.Open(Application.persistentDataPath + filePath, FileMode.Open);
+        using FileStream file = File.Open(Application.persistentDataPath + filePath, FileMode.Open);
         // Prohibiting DTDs and clearing the resolver stops the reader from processing DTDs or
         // resolving external resources.
         XmlReaderSettings readerSettings = new XmlReaderSettings
@@ -100,7 +100,7 @@ public class InputSettingsController
             DtdProcessing = DtdProcessing.Prohibit,
             XmlResolver = null
         };
-        XmlReader reader = XmlReader.Create(file, readerSettings);
+        using XmlReader reader = XmlReader.Create(file, readerSettings);
         PublicInputSettings keyList = xmlSerializer.Deserialize(reader) as PublicInputSettings;
         reader.Close();
         file.Close();
