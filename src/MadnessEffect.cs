@@ -156,6 +156,8 @@ public class MadnessEffect : MonoBehaviour
         fisheye.strengthX = 0.0f;
         fisheye.strengthY = 0.0f;
         blur.blurSize = 0.0f;
+        // The groans stay scheduled, so they come back with new madness.
+        PlayGroan();
     }
 
     //first madness hit on madness start
@@ -206,23 +208,26 @@ public class MadnessEffect : MonoBehaviour
 
         if (!isAmanda)
         {
-            // Draws again until the clip differs from the last one; this requires the pool to hold
-            // more than one clip.
-            while (clip == usedClip)
+            // Draws again until the clip differs from the last one; a pool of a single clip gives
+            // that clip again.
+            do
             {
                 if (madnessPoints > 0 && madnessPoints < 4)
                 {
                     clip = groansPool1[Random.Range(0, groansPool1.Count)];
+                    if (groansPool1.Count < 2) break;
                 }
                 else if (madnessPoints >= 4 && madnessPoints < 7)
                 {
                     clip = groansPool2[Random.Range(0, groansPool2.Count)];
+                    if (groansPool2.Count < 2) break;
                 }
                 else if (madnessPoints >= 7 && madnessPoints < 10)
                 {
                     clip = groansPool3[Random.Range(0, groansPool3.Count)];
+                    if (groansPool3.Count < 2) break;
                 }
-            }
+            } while (clip == usedClip);
         }
         else
         {

@@ -269,6 +269,8 @@ public class PlayerTests : GameTest
     public void MadnessComesOnceFromATriggerNotThroughAWallAndASourceKeepsWithinItsCap()
     {
         var level = new LevelScene();
+        // Its first two levels give a single groan each.
+        level.madness.groansPool1 = level.madness.groansPool2 = new System.Collections.Generic.List<AudioClip> { level.madness.groansPool1[0] };
         Madness behindWall = Host.Add<Madness>("Behind the wall", null);
         behindWall.transform.position = new Vector3(-3f, 1.5f, 8f);
         behindWall.cam = level.camera;
@@ -299,6 +301,9 @@ public class PlayerTests : GameTest
             most = System.Math.Max(most, level.madness.madnessPoints);
         }
         Assert.Equal(4, most);
+        GameLoop.Run(10f);
+        Assert.Equal(3, level.madness.audioSourceGroan.OneShots.Count);
+        Assert.All(level.madness.audioSourceGroan.OneShots, groan => Assert.Equal(level.madness.groansPool1[0], groan));
     }
 
     // The eye mask
