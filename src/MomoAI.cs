@@ -480,15 +480,20 @@ public class MomoAI : AIPath
     
     public void GetALife(float _speed, bool idleFirst)
     {
-        // SetRun inside this call still uses the old runSpeed. _speed takes effect at once only
-        // when idleFirst is false; otherwise it applies at the next SetRun.
-        AllignTargetToPlayer(player);
-
-        // Fetched here in case this is called before Start has assigned the animator.
+        // Fetched here in case this is called before Start has assigned the animator and the
+        // audio source, so that the run below sets its trigger and audio.
         if (animator == null)
         {
             animator = GetComponent<Animator>();
         }
+        if (audioSource == null)
+        {
+            audioSource = GetComponent<AudioSource>();
+        }
+
+        // SetRun inside this call still uses the old runSpeed. _speed takes effect at once only
+        // when idleFirst is false; otherwise it applies at the next SetRun.
+        AllignTargetToPlayer(player);
         animator.enabled = true;
         runSpeed = _speed;
 

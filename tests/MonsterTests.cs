@@ -365,7 +365,13 @@ public class MonsterTests : GameTest
         Animator animator = momo.GetComponent<Animator>();
         AudioSource music = level.music.GetComponent<AudioSource>();
 
-        GameLoop.Run(2f);
+        // Woken, it runs at the player before it has seen them through a screen or heard them.
+        Add<BoxCollider>("Screen", new Vector3(0f, 1f, 6f)).size = new Vector3(4f, 4f, 0.2f);
+        GameLoop.Run(1.1f);
+        Assert.False(momo.momoWatcher.isFollowingPlayer);
+        Assert.Equal(new[] { "SetRun" }, animator.Triggers);
+        Assert.Equal(momo.runAudioClip, momo.GetComponent<AudioSource>().clip);
+        GameLoop.Run(0.9f);
         Assert.Equal(level.player.transform, momo.target.parent);
         Assert.True(momo.momoWatcher.isFollowingPlayer);
 
