@@ -124,10 +124,14 @@ public class MomoWatcher : MonoBehaviour
             // as not seeing the player.
             Physics.Raycast(transform.position, targetPos - transform.position, out hit, Mathf.Infinity, (int)targetMask);
 
-            // check player behind
+            // check player behind: out of the view cone the player is not seen, only heard below
             if (angle < viewAngle / 2)
             {
                 CheckHit(true);
+            }
+            else
+            {
+                hittingPlayer = false;
             }
 
             // Hearing bands: always within toCloseDistance, walking up to hearWalkDistance,

@@ -411,6 +411,18 @@ public class MonsterTests : GameTest
         GameLoop.Run(0.1f);
         Assert.True(momo.momoWatcher.isFollowingPlayer);
         Assert.Equal(level.player.transform, momo.target.parent);
+
+        // It strikes; the player crouches and is taken round behind it, out of sight and hearing: it gives up.
+        GameLoop.Run(1f);
+        Assert.False(momo.canMove);
+        GameLoop.Tap(KeyCode.C);
+        Zone<PlayerRelocator>("Passage", new Vector3(0f, 1f, -1.5f), Vector3.one).relocationPoint = Add<Transform>("Behind it", momo.transform.position + new Vector3(0f, 0f, 6f));
+        GameLoop.Press(KeyCode.S);
+        GameLoop.Run(1.5f);
+        GameLoop.Release(KeyCode.S);
+        GameLoop.Run(6f);
+        Assert.False(momo.momoWatcher.isFollowingPlayer);
+        Assert.Equal("SetLooking", momo.GetComponent<Animator>().Triggers.Last());
     }
 
     [Fact]
