@@ -144,6 +144,8 @@ public class MomoEatterAI : AIPath {
 
 	public void FollowPlayer() {
 		if (!isFollowingPlayer) {
+			// The chase replaces a pending food trip, so it runs at the player and does not eat there.
+			eatAction = null;
 			// A creature in the middle of eating must play EndEat first; its animation event then
 			// starts the run.
 			AnimatorClipInfo[] animatorinfo = animator.GetCurrentAnimatorClipInfo(0);

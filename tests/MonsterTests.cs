@@ -648,6 +648,31 @@ public class MonsterTests : GameTest
         Assert.Equal("SetEat", rightAnimator.Triggers[rightAnimator.Triggers.Count - 1]);
         Assert.Equal(level.music.darkWorldClip, music.clip);
         Assert.Equal(7, level.player.health);
+
+        // Seen again once a shutter between them opens, they chase; sent home by the stopper and seen
+        // again on the way, they run at the player, not walk.
+        BoxCollider shutter = Add<BoxCollider>("Shutter", new Vector3(0f, 1f, 12f));
+        shutter.size = new Vector3(8f, 4f, 0.2f);
+        Walk(1f);
+        shutter.gameObject.SetActive(false);
+        GameLoop.Step();
+        Assert.True(left.isFollowingPlayer);
+        left.EndEat();
+        right.EndEat();
+        GameLoop.Press(KeyCode.S);
+        for (int i = 0; i < 200 && left.isFollowingPlayer; i++) GameLoop.Step();
+        GameLoop.Release(KeyCode.S);
+        Assert.False(left.isFollowingPlayer);
+        shutter.transform.position = (level.player.transform.position + left.transform.position) / 2f + Vector3.up;
+        shutter.gameObject.SetActive(true);
+        GameLoop.Step();
+        shutter.gameObject.SetActive(false);
+        GameLoop.Step();
+        Assert.True(left.isFollowingPlayer);
+        Assert.Equal("EndEat", leftAnimator.Triggers[leftAnimator.Triggers.Count - 1]);
+        left.EndEat();
+        Assert.Equal("SetRun", leftAnimator.Triggers[leftAnimator.Triggers.Count - 1]);
+        Assert.Equal(14f, left.speed);
     }
 
     [Fact]
