@@ -344,6 +344,13 @@ public class WillardAI : AIPath {
 	}
 
 	public void ChangeToCalmed() {
+		// Fetched here in case this is called before Start, as a checkpoint does on waking him.
+		if(willardTexts == null) {
+			willardTexts = GetComponent<RandomTextsWillard>();
+		}
+		if(animator == null) {
+			animator = GetComponent<Animator>();
+		}
 		if(willardTexts != null) {
 			SetAnimation("SetOther");
 			// After 2 seconds ranged and special attacks unlock.

@@ -773,6 +773,7 @@ public class MonsterTests : GameTest
         var level = new LevelScene();
         WillardAI willard = Willard(level, new Vector3(3f, 0f, 60f));
         WillardController controller = Controller(level, willard, new Vector3(0f, 1f, -40f), new Vector3(0f, 0f, 40f));
+        willard.gameObject.SetActive(false);   // he waits asleep until the checkpoint wakes him
         WillardCheckpoint checkpoint = Add<WillardCheckpoint>("Willard at checkpoint 1", Vector3.zero);
         checkpoint.levelManager = manager;
         checkpoint.willardAI = willard;
