@@ -197,6 +197,10 @@ public class WillardAI : AIPath {
 		headWatcher.CalmDownSpecialAttack();
 		bullet.Reset();
 		canRangeAttack = false;
+		// The rest after a ranged attack would run again once it ends, so it is cancelled too.
+		if (IsInvoking("UnlockRangeAttack")) {
+			CancelInvoke("UnlockRangeAttack");
+		}
 		calmed = true;
 		// Disabling the component stops AIPath movement updates for good until re-enabled.
 		enabled = false;

@@ -893,7 +893,9 @@ public class MonsterTests : GameTest
         Assert.Equal(new[] { "Close" }, door.doorAnimator.Triggers);
         Assert.Null(door.GetComponent<FinalFightDoor>());
 
-        // The player steps into the hall: Willard goes down, says his last words, Momo comes.
+        // His spell has just ended as the player steps into the hall: Willard goes down and stays
+        // down, says his last words, Momo comes.
+        willard.EndRangeAttack();
         Walk(0.4f);
         Assert.Equal(new Vector3(0f, 0f, 4f), willard.transform.position);
         Assert.Equal("SetDeath", animator.Triggers[animator.Triggers.Count - 1]);
@@ -905,6 +907,7 @@ public class MonsterTests : GameTest
         Assert.Equal(new[] { Clip("Willard final talk") }, willard.GetComponent<AudioSource>().OneShots);
         GameLoop.Run(3.5f);
         Assert.True(fight.momo.activeSelf);
+        Assert.Equal("SetDeath", animator.Triggers[animator.Triggers.Count - 1]);
         GameLoop.Run(3.5f);
         Assert.Contains("Afraid", level.arms.GetComponent<Animator>().Triggers);
         Assert.Equal(10, level.player.health);
