@@ -260,6 +260,8 @@ public class RandomTextsWillard : MonoBehaviour
         {
             currentLanguage = DataContainer._instance.UsedLanguage;
             LoadTexts();
+            // Lines left from the old language are dropped, so the list refills in the new one.
+            unusedDownTexts.Clear();
         }
     }
 }

@@ -823,6 +823,16 @@ public class MonsterTests : GameTest
         Assert.True(willard.canMove);
         GameLoop.Run(4f);
         Assert.All(wall.poolForFirstHit, piece => Assert.True(piece == null));
+
+        // Switched to Polish, his next line is Polish, with its own voice.
+        RandomTextsWillard texts = willard.GetComponent<RandomTextsWillard>();
+        AudioSource voice = willard.GetComponent<AudioSource>();
+        DataContainer._instance.UsedLanguage = "Polski";
+        int yelled = voice.OneShots.Count;
+        for (int i = 0; i < 1000 && voice.OneShots.Count == yelled; i++) GameLoop.Step();
+        string polish = subtitles.text;
+        Assert.StartsWith("Willard krzyk ", polish);
+        Assert.Equal(texts.downTextsAudios[polish[polish.Length - 1] - '0'], voice.OneShots.Last());
     }
 
     [Fact]
