@@ -105,6 +105,12 @@ public class MonsterController2 : MonoBehaviour
             // Within 4 units the monster attacks whether or not it can see the player.
             if (distance > 4)
             {
+                // Out of reach again, the attack gives way to the chase's run or the patrol's walk.
+                if (animator.GetBool("attack"))
+                {
+                    if (followPlayer) SetRun(); else SetWalk();
+                }
+
                 // x and y come out in pixels. z is the distance in front of the camera, so the z
                 // check rejects points behind it.
                 Vector3 screenPos = monsterCam.WorldToScreenPoint(threeDPos);
@@ -207,13 +213,14 @@ public class MonsterController2 : MonoBehaviour
         animator.SetBool("walking", false);
         animator.SetBool("running", false);
         animator.SetBool("attack", true);
-        // Attack restores the base speed. The attack flag is cleared only by SetRun.
+        // Attack restores the base speed. The attack flag is cleared by SetRun and SetWalk.
         mineBot.speed = startSpeed;
     }
 
     private void SetWalk()
     {
         mineBot.speed = startSpeed;
+        animator.SetBool("attack", false);
         animator.SetBool("running", false);
         animator.SetBool("walking", true);
     }
