@@ -20,9 +20,12 @@ public class MonsterCont : MonoBehaviour
 
     bool attacking;
     bool searchPlayer = true;
+    float runSpeed;
 
     void Start()
     {
+        // The agent's own speed is kept for the run; the walk while searching creeps.
+        runSpeed = mineBotAi.speed;
         SetWalk();
     }
 
@@ -106,6 +109,9 @@ public class MonsterCont : MonoBehaviour
 
     void SetRun()
     {
+        //run at the agent's own speed, also after an attack stopped it
+        mineBotAi.speed = runSpeed;
+
         //set animator
         myAnimator.SetBool("walk", false);
         myAnimator.SetBool("run", true);

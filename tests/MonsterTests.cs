@@ -594,6 +594,31 @@ public class MonsterTests : GameTest
     }
 
     [Fact]
+    public void MineBotThatWatchesRunsAtThePlayerInViewStrikesNearAndRunsOnAfter()
+    {
+        var level = new LevelScene();
+        MineBotAI bot = MineBot("MineBot", new Vector3(0f, 0f, 16f), 3f);
+        bot.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+        bot.target = level.player.transform;
+        MonsterCont monster = bot.gameObject.AddComponent<MonsterCont>();
+        monster.mineBotAi = bot;
+        monster.targetPoint = level.camera.transform;
+        monster.myAnimator = bot.gameObject.AddComponent<Animator>();
+        monster.myCamera = Add<Camera>("MineBot eyes", new Vector3(0f, 1.6f, 16f), bot.transform);
+
+        GameLoop.Run(0.5f);
+        Assert.True(monster.myAnimator.GetBool("run"));
+        Assert.Equal(3f, bot.speed);
+        GameLoop.Run(4f);
+        Assert.True(monster.myAnimator.GetBool("attack"));
+        GameLoop.Press(KeyCode.S);
+        GameLoop.Run(2f);
+        GameLoop.Release(KeyCode.S);
+        Assert.True(monster.myAnimator.GetBool("run"));
+        Assert.Equal(3f, bot.speed);
+    }
+
+    [Fact]
     public void MineBotWithTheSweepingRayWalksItsTargetsPointsAndChasesThePlayerWhoComesNear()
     {
         var level = new LevelScene();
