@@ -97,7 +97,15 @@ public class HeadWatcher : MonoBehaviour
             float timeSinceStarted = Time.time - timeStartedLerping;
             float percentageComplete = timeSinceStarted / timeTakenDuringLerp;
 
-            transform.rotation = Quaternion.Lerp(transform.rotation, savedRot, percentageComplete * speed);
+            // The rest rotation is local when localRotation is set, so it is applied to the local one.
+            if (localRotation)
+            {
+                transform.localRotation = Quaternion.Lerp(transform.localRotation, savedRot, percentageComplete * speed);
+            }
+            else
+            {
+                transform.rotation = Quaternion.Lerp(transform.rotation, savedRot, percentageComplete * speed);
+            }
 
             if (percentageComplete > 3)
             {
@@ -150,11 +158,13 @@ public class HeadWatcher : MonoBehaviour
 
 
         // For local rotation the rest pose becomes all-zero components rather than the saved one.
+        // It is local, so the turn to the target, which works in world space, stops for the return.
         if (localRotation)
         {
             savedRot.x = 0;
             savedRot.y = 0;
             savedRot.z = 0;
+            rotatingHead = false;
         }
 
         targetRot = savedRot;

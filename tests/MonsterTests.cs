@@ -1073,7 +1073,8 @@ public class MonsterTests : GameTest
         var level = new LevelScene();
         WatcherController guards = Guards();
         HeadWatcher cultist = Cultist(level, new Vector3(3f, 0f, 6f), 2, 1);
-        cultist.transform.rotation = Quaternion.Euler(0f, 200f, 0f);
+        cultist.localRotation = true;   // the head rests as the body turns
+        cultist.transform.parent.rotation = Quaternion.Euler(0f, 200f, 0f);
         Door door = DoorAhead();
         GameLoop.Run(1f);
 
@@ -1088,6 +1089,7 @@ public class MonsterTests : GameTest
 
         // The warning turned the player's eyes to the cultist; back to the door, and drag again.
         GameLoop.Run(5f);
+        Assert.True(Vector3.Angle(cultist.transform.forward, cultist.transform.parent.forward) < 1f);
         GameLoop.SetAxis("Mouse X", -1f);
         GameLoop.Run(0.2f);
         GameLoop.SetAxis("Mouse X", 0f);
