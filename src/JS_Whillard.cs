@@ -254,7 +254,8 @@ public class JS_Whillard : MonoBehaviour {
 
             Vector3 whillardEulerAngle = animationModelTransform.transform.position - whillardTransform.transform.position;
             whillardTargetRot = Quaternion.LookRotation(whillardEulerAngle);
-            whillardTransform.eulerAngles = Vector3.Lerp(whillardTransform.eulerAngles, new Vector3(whillardTransform.eulerAngles.x, whillardTargetRot.eulerAngles.y, whillardTransform.eulerAngles.z), percentageComplete * speed);
+            // Blended as rotations, so the turn takes the short way across 0/360 degrees.
+            whillardTransform.rotation = Quaternion.Lerp(whillardTransform.rotation, Quaternion.Euler(whillardTransform.eulerAngles.x, whillardTargetRot.eulerAngles.y, whillardTransform.eulerAngles.z), percentageComplete * speed);
         }
 
         if (rotateCameraToWhillard) {
