@@ -302,6 +302,11 @@ public class WatcherController : MonoBehaviour {
 				dragTimer = 0f;
 			}
 		}
+		else
+		{
+			// Each drag is timed on its own.
+			dragTimer = 0f;
+		}
 
 	}
 
