@@ -12,7 +12,7 @@ public class LookAtPlayer : MonoBehaviour
         Vector3 relativePos = (player.position - new Vector3(0f, 1f, 0f)) - transform.position;
         Quaternion rotation = Quaternion.LookRotation(-relativePos);     
 
-        // Time.deltaTime times 90 goes above 1 at low frame rates, which snaps the rotation.
-        transform.rotation = Quaternion.Slerp(transform.rotation, rotation, Time.deltaTime * speed);
+        // speed is in degrees per second, so the turn is smooth at any frame rate.
+        transform.rotation = Quaternion.RotateTowards(transform.rotation, rotation, Time.deltaTime * speed);
     }
 }

@@ -101,6 +101,14 @@ namespace UnityEngine
             return Normalize(new Quaternion(a.x * k0 + b.x * k1, a.y * k0 + b.y * k1, a.z * k0 + b.z * k1, a.w * k0 + b.w * k1));
         }
 
+        // Turns from toward to by at most maxDegreesDelta degrees, along the shorter way.
+        public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
+        {
+            float cos = Math.Min(Math.Abs(Dot(Normalize(from), Normalize(to))), 1f);
+            float angle = (float)Math.Acos(cos) * 2f * Mathf.Rad2Deg;
+            return angle == 0f ? to : Slerp(from, to, maxDegreesDelta / angle);
+        }
+
         public static Quaternion operator *(Quaternion l, Quaternion r)
         {
             return new Quaternion(
