@@ -529,27 +529,28 @@ public class MonsterTests : GameTest
         Assert.Equal(new Vector3(0f, 0f, 27f), bot.target.position);
         Assert.Single(monster.screamAudioSource.OneShots);
 
+        // Up within its reach until it strikes, then a step back out of it.
+        void StrikeAndBackOff()
+        {
+            GameLoop.Press(KeyCode.W);
+            for (int i = 0; i < 1000 && !monster.animator.GetBool("attack"); i++) GameLoop.Step();
+            GameLoop.Release(KeyCode.W);
+            GameLoop.Press(KeyCode.S);
+            GameLoop.Run(1f);
+            GameLoop.Release(KeyCode.S);
+        }
+
         // Unseen, the player walks up within its reach and backs off: it strikes, then walks on.
         GameLoop.Press(KeyCode.A);
         GameLoop.Run(1f);
         GameLoop.Release(KeyCode.A);
-        GameLoop.Press(KeyCode.W);
-        for (int i = 0; i < 1000 && !monster.animator.GetBool("attack"); i++) GameLoop.Step();
-        GameLoop.Release(KeyCode.W);
-        GameLoop.Press(KeyCode.S);
-        GameLoop.Run(1f);
-        GameLoop.Release(KeyCode.S);
+        StrikeAndBackOff();
         Assert.True(monster.animator.GetBool("walking"));
         Assert.False(monster.animator.GetBool("attack"));
 
         // Seen, it chases; within its reach and out again, it runs on.
         for (int i = 0; i < 1000 && bot.target.parent == null; i++) GameLoop.Step();
-        GameLoop.Press(KeyCode.W);
-        for (int i = 0; i < 1000 && !monster.animator.GetBool("attack"); i++) GameLoop.Step();
-        GameLoop.Release(KeyCode.W);
-        GameLoop.Press(KeyCode.S);
-        GameLoop.Run(1f);
-        GameLoop.Release(KeyCode.S);
+        StrikeAndBackOff();
         Assert.Equal(level.player.transform, bot.target.parent);
         Assert.True(monster.animator.GetBool("running"));
         Assert.False(monster.animator.GetBool("attack"));
