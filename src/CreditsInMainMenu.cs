@@ -81,9 +81,17 @@ public class CreditsInMainMenu : MonoBehaviour {
         {
             CancelInvoke("ActivePanel");
         }
-        skipController.canvasGroup.alpha = 0;
-        skipController.enabled = false;
-        BlackScreen._instance.Fade(1, 1);
+        // The menu scrolls until here; the skip hint, black screen and game exist only in a level.
+        movingPanel = false;
+        if (skipController != null)
+        {
+            skipController.canvasGroup.alpha = 0;
+            skipController.enabled = false;
+        }
+        if (BlackScreen._instance != null)
+        {
+            BlackScreen._instance.Fade(1, 1);
+        }
         muteMusic = true;
         Invoke("LoadMenu", 1);
     }
@@ -105,7 +113,10 @@ public class CreditsInMainMenu : MonoBehaviour {
         {
             DataContainer._instance.ReturnToMenu = true;
         }
-        GameManager._instance.SaveGameDataByCheckpoint(-1);
-        GameManager._instance.GameEnd();
+        if (GameManager._instance != null)
+        {
+            GameManager._instance.SaveGameDataByCheckpoint(-1);
+            GameManager._instance.GameEnd();
+        }
     }
 }

@@ -133,6 +133,17 @@ public class MenuFlowTests : GameTest
         Assert.False(views.creditsInMain.animator.enabled);
         GameLoop.Run(55f);
         Assert.True(views.creditsInMain.animator.enabled);
+
+        // The first visit's roll ends at 471.5 s: it stops scrolling, with no skip, fade or game here.
+        Assert.False(DataContainer._instance.ReturnToMenu);
+        GameLoop.Run(350f);
+        scene.creditsButton.onClick.Invoke();
+        GameLoop.Run(10f);
+        Transform secondRoll = views.creditsInMain.secondPanel.transform;
+        float rollY = secondRoll.position.y;
+        GameLoop.Run(1f);
+        Assert.Equal(rollY, secondRoll.position.y);
+        Assert.True(DataContainer._instance.ReturnToMenu);
     }
 
     /// <summary>The loading screen scene, "0_LoadingScreen": a panel per level with its description
