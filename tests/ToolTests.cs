@@ -33,7 +33,7 @@ public class ToolTests : GameTest
         cursorKey.go = Make("Cursor");
         test123 showKey = keys.AddComponent<test123>();
         showKey.g = Make("Shown on P", false);
-        c swapKey = keys.AddComponent<c>();
+        ToggleObjectsOnG swapKey = keys.AddComponent<ToggleObjectsOnG>();
         swapKey.a = Make("A");
         swapKey.b = Make("B", false);
         keys.AddComponent<lll>();

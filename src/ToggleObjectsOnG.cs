@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class c : MonoBehaviour {
+public class ToggleObjectsOnG : MonoBehaviour {
      
 
     public GameObject a;
