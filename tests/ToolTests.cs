@@ -31,7 +31,7 @@ public class ToolTests : GameTest
         GameObject keys = Make("Debug keys");
         EnabledCursor cursorKey = keys.AddComponent<EnabledCursor>();
         cursorKey.go = Make("Cursor");
-        test123 showKey = keys.AddComponent<test123>();
+        ShowObjectOnP showKey = keys.AddComponent<ShowObjectOnP>();
         showKey.g = Make("Shown on P", false);
         ToggleObjectsOnG swapKey = keys.AddComponent<ToggleObjectsOnG>();
         swapKey.a = Make("A");

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Activates g on the frame P is pressed. Nothing here deactivates it.
 /// </summary>
-public class test123 : MonoBehaviour {
+public class ShowObjectOnP : MonoBehaviour {
 
     public GameObject g;
 
