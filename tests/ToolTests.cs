@@ -38,7 +38,7 @@ public class ToolTests : GameTest
         swapKey.b = Make("B", false);
         keys.AddComponent<lll>();
         keys.AddComponent<SpawnMonster>();
-        Test181 clipKey = Host.Add<Animation>("Animated", null).gameObject.AddComponent<Test181>();
+        PlayClipOnB clipKey = Host.Add<Animation>("Animated", null).gameObject.AddComponent<PlayClipOnB>();
         clipKey.animClip = Resources.Load<AnimationClip>("Animations/Test");
         SwitchCamera switcher = keys.AddComponent<SwitchCamera>();
         switcher.cameras = new[] { Make("Camera 1"), Make("Camera 2"), Make("Camera 3") };

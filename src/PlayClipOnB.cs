@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Plays animClip on the attached Animation when B is pressed.
 /// </summary>
-public class Test181 : MonoBehaviour {
+public class PlayClipOnB : MonoBehaviour {
 
     Animation anim;
     public AnimationClip animClip;
