@@ -95,9 +95,9 @@ public class ToolTests : GameTest
     }
 
     [Fact]
-    public void Tmp2TurnsOnlyAboutItsVerticalAxisTowardItsTarget()
+    public void TurnTowardTargetTurnsOnlyAboutItsVerticalAxis()
     {
-        tmp2 turner = Host.Add<tmp2>("Turner", null);
+        TurnTowardTarget turner = Host.Add<TurnTowardTarget>("Turner", null);
         turner.target = Host.Add<Transform>("Target", null);
         turner.target.position = new Vector3(3f, 5f, 3f);
         GameLoop.Step();

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Turns about its vertical axis only, by looking at a point at its own height.
 /// </summary>
-public class tmp2 : MonoBehaviour
+public class TurnTowardTarget : MonoBehaviour
 {
     public Transform target;
 
