@@ -28,7 +28,7 @@ public class Madness : MonoBehaviour
     //this madness will be used only once
     public bool once = false;
     //true when we see the object
-    private bool outOfRange = false;
+    private bool inView = false;
     //if true this object will give player madness points at start (and destroy itself)
     public bool atStart = false;
     public Camera cam;
@@ -127,9 +127,9 @@ public class Madness : MonoBehaviour
                         firstSeen = false;
                     }
 
-                    if (!outOfRange)
+                    if (!inView)
                     {
-                        outOfRange = true;
+                        inView = true;
                     }
 
                     if(re)
@@ -165,13 +165,12 @@ public class Madness : MonoBehaviour
             }
             else
             {
-                // outOfRange is true while the object is visible; leaving view resets the timer
-                // and arms the next first-seen hit.
-                if (outOfRange)
+                // Leaving view resets the timer and arms the next first-seen hit.
+                if (inView)
                 {
                     firstSeen = true;
                     watchingTime = 0.0f;
-                    outOfRange = false;
+                    inView = false;
                 }
             }
         }
