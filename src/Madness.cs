@@ -33,7 +33,7 @@ public class Madness : MonoBehaviour
     public bool atStart = false;
     public Camera cam;
     //if true, the first sight of the object makes a madness hit
-    private bool re = true;
+    private bool notSeenYet = true;
     //first time seen object
     private bool firstSeen = false;
 
@@ -132,7 +132,7 @@ public class Madness : MonoBehaviour
                         inView = true;
                     }
 
-                    if(re)
+                    if(notSeenYet)
                     {
                         // The first sighting adds madnessPoints to this object's total before the
                         // hit, so a strong hit passes that total on.
@@ -148,7 +148,7 @@ public class Madness : MonoBehaviour
                             MadnessEffect._instance.StrongHit(receivedMadnessPoints);
                         }
 
-                        re = false;
+                        notSeenYet = false;
 
                         //play sound
                         if (audioSourceHitStrong != null && hitStrongClip != null)
