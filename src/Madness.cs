@@ -72,16 +72,16 @@ public class Madness : MonoBehaviour
     {
         if (!onlyOnTrigger)
         {
-            Vector3 screenPoint = transform.position;
+            Vector3 position = transform.position;
 
-            Vector3 target = cam.WorldToScreenPoint(screenPoint);
+            Vector3 screenPoint = cam.WorldToScreenPoint(position);
             // The object counts as visible only inside the screen bounds and in front of the
             // camera, where z is greater than zero.
-            if (target.x > 0 && target.x < cam.pixelWidth && target.y > 0 && target.y < cam.pixelHeight && target.z > 0)
+            if (screenPoint.x > 0 && screenPoint.x < cam.pixelWidth && screenPoint.y > 0 && screenPoint.y < cam.pixelHeight && screenPoint.z > 0)
             {
                 // Any collider between the object and the camera blocks sight, including a
                 // collider on the object itself.
-                if (!Physics.Linecast(screenPoint, cam.transform.position))
+                if (!Physics.Linecast(position, cam.transform.position))
                 {
                     //time seeing the object
                     watchingTime += Time.deltaTime;
