@@ -111,10 +111,10 @@ public class MomoWatcher : MonoBehaviour
 
         if (canCatchPlayer)
         {
-            Vector3 _squareDistance = target.position - transform.position;
+            Vector3 toTarget = target.position - transform.position;
 
             //count Angle
-            float angle = Vector3.Angle(_squareDistance, transform.forward);
+            float angle = Vector3.Angle(toTarget, transform.forward);
 
             distance = Vector3.Distance(target.position, transform.position);
 
