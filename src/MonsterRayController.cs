@@ -14,7 +14,7 @@ public class MonsterRayController : MonoBehaviour
     private float distance = 30f;
     private float rayHeight = 1.5f;
     private float raySpeed = 900;
-    private float zmienna = -95;
+    private float sweepAngle = -95;
     private bool dod = true;
 
     public GameObject targetController;
@@ -119,18 +119,18 @@ public class MonsterRayController : MonoBehaviour
     {
         rayStartPosition = new Vector3(transform.position.x, transform.position.y + rayHeight, transform.position.z);
         rayDirection = transform.TransformDirection(Vector3.forward);
-        // This uses the angle from the previous frame, because zmienna is only updated below.
-        spreadAngle = Quaternion.AngleAxis(zmienna, new Vector3(0, rayHeight, 0));
+        // This uses the angle from the previous frame, because sweepAngle is only updated below.
+        spreadAngle = Quaternion.AngleAxis(sweepAngle, new Vector3(0, rayHeight, 0));
 
         // The angle bounces between -95 and 95 degrees. At 900 degrees per second, one 190 degree
         // sweep takes about 0.21 s. It can overshoot a bound by one frame's step, which is 15
         // degrees at 60 fps.
-        if (zmienna >= 95)
+        if (sweepAngle >= 95)
         {
             ode = true;
             dod = false;
         }
-        if (zmienna <= -95)
+        if (sweepAngle <= -95)
         {
             dod = true;
             ode = false;
@@ -138,12 +138,12 @@ public class MonsterRayController : MonoBehaviour
 
         if (dod)
         {
-            zmienna += Time.deltaTime * raySpeed;
+            sweepAngle += Time.deltaTime * raySpeed;
         }
 
         if (ode)
         {
-            zmienna -= Time.deltaTime * raySpeed;
+            sweepAngle -= Time.deltaTime * raySpeed;
         }
 
         rayDirection = spreadAngle * rayDirection;
