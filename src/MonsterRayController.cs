@@ -15,7 +15,7 @@ public class MonsterRayController : MonoBehaviour
     private float rayHeight = 1.5f;
     private float raySpeed = 900;
     private float sweepAngle = -95;
-    private bool dod = true;
+    private bool sweepingUp = true;
 
     public GameObject targetController;
     public GameObject player;
@@ -31,7 +31,7 @@ public class MonsterRayController : MonoBehaviour
 
     private new Random random;
 
-    private bool ode;
+    private bool sweepingDown;
     private Ray ray;
     private RaycastHit hit;
     private Vector3 rayDirection;
@@ -127,21 +127,21 @@ public class MonsterRayController : MonoBehaviour
         // degrees at 60 fps.
         if (sweepAngle >= 95)
         {
-            ode = true;
-            dod = false;
+            sweepingDown = true;
+            sweepingUp = false;
         }
         if (sweepAngle <= -95)
         {
-            dod = true;
-            ode = false;
+            sweepingUp = true;
+            sweepingDown = false;
         }
 
-        if (dod)
+        if (sweepingUp)
         {
             sweepAngle += Time.deltaTime * raySpeed;
         }
 
-        if (ode)
+        if (sweepingDown)
         {
             sweepAngle -= Time.deltaTime * raySpeed;
         }
