@@ -99,11 +99,11 @@ public class MonstersController : MonoBehaviour {
         // later.
         foodsTransforms = foodPositions;
 
-        int num = 0;
+        int index = 0;
         foreach(MomoEatterAI eatter in eatters)
         {
-            eatter.target.position = foodPositions[num].position;
-            num++;
+            eatter.target.position = foodPositions[index].position;
+            index++;
             eatter.ChangeFoodPlaceAction();
             eatter.newFood = true;
         }
@@ -114,11 +114,11 @@ public class MonstersController : MonoBehaviour {
     /// </summary>
     public void FoodReplace()
     {
-        int num = 0;
+        int index = 0;
         foreach(MomoEatterAI eatter in eatters)
         {
-            eatter.target.position = foodsTransforms[num].position;
-            num++;
+            eatter.target.position = foodsTransforms[index].position;
+            index++;
         }
     }
 }
