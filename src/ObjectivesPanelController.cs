@@ -301,16 +301,16 @@ public class ObjectivesPanelController : MonoBehaviour {
 	public void ChangeStoryOnArrow(bool leftArrow){
 		// Position of the current point within the found list. Stepping relies on the arrows being
 		// hidden at the ends; otherwise the index leaves the list and throws.
-		int test = pointIndexes.IndexOf (currentPointId);
+		int index = pointIndexes.IndexOf (currentPointId);
 
 		//LEFT OR RIGHT
 		if (leftArrow) {
-			test--;
+			index--;
 		} else {
-			test++;
+			index++;
 		}
 
-		currentPointId = pointIndexes [test];
+		currentPointId = pointIndexes [index];
 
 		UpdateStoryPointInfo(currentPointId);
 		ControlArrows (currentPointId);
