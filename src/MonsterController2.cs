@@ -193,9 +193,9 @@ public class MonsterController2 : MonoBehaviour
             float timeSinceStarted = Time.time - timeStartedLerping;
             float percentageComplete = timeSinceStarted / timeTakenDuringLerp;
 
-            var targetPosition = player.transform.position - transform.position;
+            var direction = player.transform.position - transform.position;
 
-            targetRotation = Quaternion.LookRotation(targetPosition);
+            targetRotation = Quaternion.LookRotation(direction);
             transform.rotation = Quaternion.Lerp(transform.rotation, targetRotation, percentageComplete);
         }
     }
