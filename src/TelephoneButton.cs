@@ -7,10 +7,10 @@ public class TelephoneButton : MonoBehaviour {
 
     AudioSource audioSource;
 
-    float zAxis;
-    float zAxisTarget;
-    float pressedZPos;
-    float startZPos;
+    float yPos;
+    float yTarget;
+    float pressedYPos;
+    float startYPos;
 
     bool move;
 
@@ -19,17 +19,16 @@ public class TelephoneButton : MonoBehaviour {
     // Use this for initialization
     void Start()
     {
-        // Despite the Z names, all positions use local Y.
-        startZPos = transform.localPosition.y;
+        startYPos = transform.localPosition.y;
         // Pressed depth is 0.00081 units.
-        pressedZPos = startZPos + 0.00081f;
+        pressedYPos = startYPos + 0.00081f;
         audioSource = GetComponent<AudioSource>();
     }
 
     public void PressedButton()
     {
         audioSource.Play();
-        zAxisTarget = pressedZPos;
+        yTarget = pressedYPos;
         move = true;
     }
 
@@ -39,15 +38,15 @@ public class TelephoneButton : MonoBehaviour {
         if (move)
         {
             // Moves 0.001 units per second.
-            zAxis = Mathf.MoveTowards(transform.localPosition.y, zAxisTarget, Time.deltaTime * 1 / 1000);
-            transform.localPosition = new Vector3(transform.localPosition.x, zAxis, transform.localPosition.z);
+            yPos = Mathf.MoveTowards(transform.localPosition.y, yTarget, Time.deltaTime * 1 / 1000);
+            transform.localPosition = new Vector3(transform.localPosition.x, yPos, transform.localPosition.z);
 
             // After about 0.00011 units of travel the target flips back to start; move then stays
             // true, so Update keeps moving it.
-            if (zAxisTarget == pressedZPos && zAxis >= zAxisTarget - 0.0007f)
+            if (yTarget == pressedYPos && yPos >= yTarget - 0.0007f)
             {
                 move = false;
-                zAxisTarget = startZPos;
+                yTarget = startYPos;
                 move = true;
             }
 
