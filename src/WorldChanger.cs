@@ -47,9 +47,9 @@ public class WorldChanger : MonoBehaviour
     private void HideDarkWorld()
     {
         darkWorld.SetActive(false);
-        foreach (GameObject normalWorld in normalWorld)
+        foreach (GameObject world in normalWorld)
         {
-            normalWorld.SetActive(true);
+            world.SetActive(true);
         }
 
         canSeeBlockade = true;
