@@ -48,8 +48,8 @@ public class Chest_RoundSymbol : MonoBehaviour {
 						mainItem.distanceFromScreen = 0.75f;
 						ItemsController._instance.SetDistanceFromScreen = mainItem.distanceFromScreen;
 						ItemsController._instance.MoveItemToCenter();
-						foreach(Collider bx in openObject) {
-							bx.enabled = false;
+						foreach(Collider col in openObject) {
+							col.enabled = false;
 						}
 						// Opening lerps only the rotation; targetPos is still the slid position
 						// from MoveCover.
@@ -111,8 +111,8 @@ public class Chest_RoundSymbol : MonoBehaviour {
 				isLerping = false;
 				if(changeCoverPos) {
 					bx.enabled = false;
-					foreach(Collider bx in openObject) {
-						bx.enabled = true;
+					foreach(Collider col in openObject) {
+						col.enabled = true;
 					}
 				} else {
 					Destroy(this);
