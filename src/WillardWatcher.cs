@@ -83,11 +83,11 @@ public class WillardWatcher : MonoBehaviour {
 		} else if (distance <= rangeAttackDistance && distance >= attackDistance + 2f) {
 			RangedAttack();
 		} else if (distance > rangeAttackDistance && distance <= 45f) {
-			bool text = false;
+			bool textIsPlaying = false;
 			if (willardAI.willardTexts != null) {
-				text = willardAI.willardTexts.textIsPlaying;
+				textIsPlaying = willardAI.willardTexts.textIsPlaying;
 			}
-			if (!specialAttackIsLocked && !rangeAttackIsPlaying && !text) {
+			if (!specialAttackIsLocked && !rangeAttackIsPlaying && !textIsPlaying) {
 				SetSpecialAttack();
 				specialAttackIsLocked = true;
 				if (IsInvoking("UnlockSpecialAttack")) {
@@ -138,11 +138,11 @@ public class WillardWatcher : MonoBehaviour {
 
 	public void RangedAttack() {
 		backwardWalking = 0;
-		bool text = false;
+		bool textIsPlaying = false;
 		if(willardAI.willardTexts != null) {
-			text = willardAI.willardTexts.textIsPlaying;
+			textIsPlaying = willardAI.willardTexts.textIsPlaying;
 		}
-		if (!attacking && !rangeAttackLocked && !text) {
+		if (!attacking && !rangeAttackLocked && !textIsPlaying) {
 			rangeAttackLocked = true;
 			rangeAttackIsPlaying = true;
 			attackField.gameObject.SetActive(true);
