@@ -84,28 +84,28 @@ public class RandomTextsWillard : MonoBehaviour
         // empty.
         XmlNodeList poolNodeList = xmldoc.DocumentElement.SelectNodes("/WillardYelling/" + usedLanguage + "/Pool");
 
-        foreach (XmlNode nodeName in poolNodeList)
+        foreach (XmlNode poolNode in poolNodeList)
         {
-            XmlNodeList textsListNode = nodeName.SelectNodes("Text");
-            string attributeValue = nodeName.Attributes["name"].InnerText;
+            XmlNodeList textsListNode = poolNode.SelectNodes("Text");
+            string poolName = poolNode.Attributes["name"].InnerText;
 
             foreach (XmlNode text in textsListNode)
             {
-                if (attributeValue == "down")
+                if (poolName == "down")
                 {
                     // Duplicate ids throw here; ids must parse as integers.
                     poolDown.Add(int.Parse(text.Attributes["id"].InnerText), text.InnerText);
                 }
-                else if (attributeValue == "range_attack")
+                else if (poolName == "range_attack")
                 {
                     // These pools keep only their last Text node.
                     rangeAttackText = text.InnerText;
                 }
-                else if(attributeValue == "charge_attack")
+                else if(poolName == "charge_attack")
                 {
                     chargeAttackText = text.InnerText;
                 }
-                else if (attributeValue == "final_talk")
+                else if (poolName == "final_talk")
                 {
                     finalTalkText = text.InnerText;
                 }
