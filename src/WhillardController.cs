@@ -5,11 +5,11 @@ public class WhillardController : MonoBehaviour {
 	bool enteredFloor;
 	void Update () {
 		RaycastHit hit;
-		Vector3 fwd = transform.TransformDirection (Vector3.down);
+		Vector3 down = transform.TransformDirection (Vector3.down);
 		Vector3 middlePos = transform.position;
 		Vector3 start = new Vector3 (middlePos.x, transform.position.y, transform.position.z);
 
-		if (Physics.Raycast (start, fwd, out hit, 2f))
+		if (Physics.Raycast (start, down, out hit, 2f))
 		{
 			if (hit.collider.tag == "Floor") 
 			{
