@@ -6,8 +6,7 @@ public class WhillardController : MonoBehaviour {
 	void Update () {
 		RaycastHit hit;
 		Vector3 down = transform.TransformDirection (Vector3.down);
-		Vector3 middlePos = transform.position;
-		Vector3 start = new Vector3 (middlePos.x, transform.position.y, transform.position.z);
+		Vector3 start = transform.position;
 
 		if (Physics.Raycast (start, down, out hit, 2f))
 		{
