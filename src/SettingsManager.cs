@@ -16,7 +16,7 @@ public class SettingsManager : MonoBehaviour
     [Header("Resolutions")]
     public Dropdown resolutionsListbox;
     private List<string> resolutions = new List<string>();
-    private int width, width2, height, height2;
+    private int width, appliedWidth, height, appliedHeight;
 
     [Header("Full screen")]
     public Toggle fullScreenToggle;
@@ -231,8 +231,8 @@ public class SettingsManager : MonoBehaviour
         brightnessValue = settingsFile.Brightness;
         brightnessSlider.value = brightnessValue;
 
-        width = width2 = settingsFile.ScreenWidth;
-        height = height2 = settingsFile.ScreenHeight;
+        width = appliedWidth = settingsFile.ScreenWidth;
+        height = appliedHeight = settingsFile.ScreenHeight;
 
         invertXAxis = settingsFile.InputSettings.InvertXAxis;
         invertYAxis = settingsFile.InputSettings.InvertYAxis;
@@ -541,9 +541,9 @@ public class SettingsManager : MonoBehaviour
         Resolution[] totalResolutions = Screen.resolutions;
         for (int i = 0; i < resolutionsListbox.options.Count; i++)
         {
-            if (width2 == totalResolutions[i].width)
+            if (appliedWidth == totalResolutions[i].width)
             {
-                if (height2 == totalResolutions[i].height)
+                if (appliedHeight == totalResolutions[i].height)
                 {
                     resolutionsListbox.value = i;
                 }
@@ -713,10 +713,9 @@ public class SettingsManager : MonoBehaviour
         // The resolution prefs are updated before SetResolution.
         DeleteKeys();
         ChangeResoulution(width, height, isFullScreen);
-        // width2 and height2 hold the last applied resolution, which ResolutionCurrentOption_Bck
-        // uses to reselect the dropdown.
-        width2 = width;
-        height2 = height;
+        // ResolutionCurrentOption_Bck reselects the dropdown from the last applied resolution.
+        appliedWidth = width;
+        appliedHeight = height;
 
         currentQualityLevel = qualitiesListbox.value;
         ApplyQualitySettings();
@@ -754,8 +753,8 @@ public class SettingsManager : MonoBehaviour
         
         width = defaultSettings.ScreenWidth;
         height = defaultSettings.ScreenHeight;
-        height2 = height;
-        width2 = width;
+        appliedHeight = height;
+        appliedWidth = width;
 
         currentQualityLevel = GetQualityLevel(settingsFile.GameQuality);
 
@@ -803,7 +802,7 @@ public class SettingsManager : MonoBehaviour
 
         ApplyChangedSettings();
         ApplyQualitySettings();
-        // The dropdown is reselected from width2 and height2, not from the live screen, because
+        // The dropdown is reselected from the applied resolution, not from the live screen, because
         // SetResolution may not have taken effect yet.
         ResolutionCurrentOption_Bck();
 
