@@ -266,7 +266,7 @@ namespace SmartFPController
                 {
                     if (runningTime > 5f)
                     {
-                        runrunrun = false;
+                        runAllowed = false;
                         CameraControll._instance.ChangeCameraFov(0f, 2.5f);
                     }
                     else
@@ -275,7 +275,7 @@ namespace SmartFPController
                     }
                     if (runReadyLocker)
                     {
-                        runrunrun = true;
+                        runAllowed = true;
                         // Starting a fresh sprint snaps runSpeed to 10 and cancels any easing
                         // started by ChangeSpeed.
                         runSpeed = 10;
@@ -292,7 +292,7 @@ namespace SmartFPController
                 }
                 if (zmeczenie)
                 {
-                    runrunrun = false;
+                    runAllowed = false;
                     CameraControll._instance.ChangeCameraFov(0, 2.5f);
                 }
 
@@ -302,7 +302,7 @@ namespace SmartFPController
                 }
                 // Run time only accumulates while the sprint is actually allowed. Otherwise the
                 // rest branch below drains it.
-                if (runningTime < tiredness && runrunrun && runReady)
+                if (runningTime < tiredness && runAllowed && runReady)
                 {
                     runningTime += Time.deltaTime;
                     rest = false;
@@ -321,13 +321,13 @@ namespace SmartFPController
                     zmeczenie = true;
                     zm = true;
                     CameraControll._instance.ChangeCameraFov(0f, 2.5f);
-                    runrunrun = true;
+                    runAllowed = true;
                     rest = true;
                     runningLocker = false;
                 }
                 if (zm)
                 {
-                    runrunrun = true;
+                    runAllowed = true;
                 }
             }
 
@@ -360,7 +360,7 @@ namespace SmartFPController
                     {
                         CameraControll._instance.ChangeCameraFov(0, 2.5f);
                         runReadyLocker = true;
-                        runrunrun = true;
+                        runAllowed = true;
                         runningLocker = true;
                         zmeczenie = false;
                         zm = false;
@@ -373,7 +373,7 @@ namespace SmartFPController
 
         [SerializeField] public float runningTime = 0;
         private bool runningLocker = false;
-        private bool runrunrun = true;
+        private bool runAllowed = true;
         private bool runReady = false;
         public static FirstPersonController instance;
         private bool changingSpeed = false;
@@ -407,7 +407,7 @@ namespace SmartFPController
             isRunning = SmartInputManager.runAction;
             bool _running = SmartInputManager.runAction && runReady;
 
-            run = _running && runrunrun;
+            run = _running && runAllowed;
             float targetSpeed
                 = run
                 ? runSpeed
