@@ -262,7 +262,7 @@ namespace SmartFPController
             if (isRunning && isMoving)
             {
                 firstNot = true;
-                if (!cancancan)
+                if (!runStarted)
                 {
                     if (runningTime > 5f)
                     {
@@ -288,7 +288,7 @@ namespace SmartFPController
                     {
                         CameraControll._instance.ChangeCameraFov(0, 2.5f);
                     }
-                    cancancan = true;
+                    runStarted = true;
                 }
                 if (zmeczenie)
                 {
@@ -343,10 +343,10 @@ namespace SmartFPController
             }
             if (rest)
             {
-                if (cancancan)
+                if (runStarted)
                 {
                     CameraControll._instance.ChangeCameraFov(0, 2.5f);
-                    cancancan = false;
+                    runStarted = false;
                 }
                 if (runningTime > 0)
                 {
@@ -380,7 +380,7 @@ namespace SmartFPController
         private float tiredness = 60;
         public bool blokada = false;
         private float speed = 2.5f;
-        private bool cancancan = false;
+        private bool runStarted = false;
         private float startSpeed;
         private float speedTarget = 0;
 
