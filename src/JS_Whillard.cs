@@ -77,7 +77,7 @@ public class JS_Whillard : MonoBehaviour {
 
     public bool basement = true;
 
-    private bool asd = false;
+    private bool blurStarted = false;
 
     public CadrsController cadrsController;
     public AudioSource audioSource;
@@ -291,11 +291,11 @@ public class JS_Whillard : MonoBehaviour {
 
             // This is true on the first eyelid step, so the blur target of 3 is set at once and
             // only once.
-            if (percentageComplete < 5 && !asd)
+            if (percentageComplete < 5 && !blurStarted)
             {
                 blurTarget = 3f;
                 isBluring = true;
-                asd = true;
+                blurStarted = true;
             }
 
             // After 6 s of closing the objectives are cleared, the screen fades, and the end panel
