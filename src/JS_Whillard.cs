@@ -151,12 +151,12 @@ public class JS_Whillard : MonoBehaviour {
         playerCameraTransform.SetParent(animationModelHeadTransform.transform);
 
         //Set transform for Whillard. Body +  head.
-        Vector3 whillardTargetEuler = whillardTransform.position - playerCameraTransform.transform.position;
+        Vector3 toWhillard = whillardTransform.position - playerCameraTransform.transform.position;
         // Overwriting x with -30 changes the look vector itself, not a pitch angle, so the aim
         // shifts with his distance.
-        whillardTargetEuler.x = -30;
-        whillardTargetEuler.z += z;
-        cameraTargetRot = Quaternion.LookRotation(whillardTargetEuler);
+        toWhillard.x = -30;
+        toWhillard.z += z;
+        cameraTargetRot = Quaternion.LookRotation(toWhillard);
 
         timeStartedLerping_MoveToTarget = Time.time;
         timeStartedLerping_RotateCamera = Time.time;
@@ -252,8 +252,8 @@ public class JS_Whillard : MonoBehaviour {
             float timeSinceStarted = Time.time - timeStartedLerping_RotateWhillard;
             float percentageComplete = timeSinceStarted / timeTakenDuringLerp;
 
-            Vector3 whillardEulerAngle = animationModelTransform.transform.position - whillardTransform.transform.position;
-            whillardTargetRot = Quaternion.LookRotation(whillardEulerAngle);
+            Vector3 toModel = animationModelTransform.transform.position - whillardTransform.transform.position;
+            whillardTargetRot = Quaternion.LookRotation(toModel);
             // Blended as rotations, so the turn takes the short way across 0/360 degrees.
             whillardTransform.rotation = Quaternion.Lerp(whillardTransform.rotation, Quaternion.Euler(whillardTransform.eulerAngles.x, whillardTargetRot.eulerAngles.y, whillardTransform.eulerAngles.z), percentageComplete * speed);
         }

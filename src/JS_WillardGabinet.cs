@@ -169,10 +169,10 @@ public class JS_WillardGabinet : MonoBehaviour {
             float timeSinceStarted = Time.time - timeStartedLerping_RotateCamera;
             float percentageComplete = timeSinceStarted;
 
-            Vector3 whillardTargetEuler = willardHead.position - playerCameraTransform.transform.position;
+            Vector3 toWhillard = willardHead.position - playerCameraTransform.transform.position;
             // The camera aim is recomputed every frame because the head and the camera both keep
             // moving.
-            cameraTargetRot = Quaternion.LookRotation(whillardTargetEuler);
+            cameraTargetRot = Quaternion.LookRotation(toWhillard);
 
             playerCameraTransform.transform.rotation = Quaternion.Lerp(playerCameraTransform.transform.rotation, cameraTargetRot, percentageComplete * speed);
         }
