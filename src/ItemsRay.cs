@@ -20,14 +20,14 @@ public class ItemsRay : MonoBehaviour {
                 // An ItemPartCursor takes priority: an object that also has an ItemPuzzlePart is
                 // handled here and its puzzle part is never hit.
                 if (hit.collider.GetComponent<ItemPartCursor>()) {
-                    ItemPartCursor _cursorType = hit.collider.GetComponent<ItemPartCursor>();
-                    if (_cursorType.cursorType == ItemPartCursor.CursorType.move) {
+                    ItemPartCursor partCursor = hit.collider.GetComponent<ItemPartCursor>();
+                    if (partCursor.cursorType == ItemPartCursor.CursorType.move) {
                         CursorController._instance.SetInventoryMoveCursor();
-                    } else if (_cursorType.cursorType == ItemPartCursor.CursorType.padlock) {
+                    } else if (partCursor.cursorType == ItemPartCursor.CursorType.padlock) {
                         CursorController._instance.SetInventoryPadlockCursor();
-                    } else if (_cursorType.cursorType == ItemPartCursor.CursorType.hand) {
+                    } else if (partCursor.cursorType == ItemPartCursor.CursorType.hand) {
                         CursorController._instance.SetInventoryHandCursor();
-                    } else if (_cursorType.cursorType == ItemPartCursor.CursorType.loupe) {
+                    } else if (partCursor.cursorType == ItemPartCursor.CursorType.loupe) {
                         CursorController._instance.SetInventoryLoupeCursor();
                     } else {
                         CursorController._instance.SetInventoryNormalCursor();
@@ -45,12 +45,12 @@ public class ItemsRay : MonoBehaviour {
                     // An ItemPart tag with neither component still leaves the cursor as it was
                     // last frame.
                     if (hit.collider.GetComponent<ItemPuzzlePart>()) {
-                        ItemPuzzlePart _cursorType = hit.collider.GetComponent<ItemPuzzlePart>();
-                        if (_cursorType.cursorType == ItemPuzzlePart.CursorType.move) {
+                        ItemPuzzlePart puzzlePart = hit.collider.GetComponent<ItemPuzzlePart>();
+                        if (puzzlePart.cursorType == ItemPuzzlePart.CursorType.move) {
                             CursorController._instance.SetInventoryMoveCursor();
-                        } else if (_cursorType.cursorType == ItemPuzzlePart.CursorType.padlock) {
+                        } else if (puzzlePart.cursorType == ItemPuzzlePart.CursorType.padlock) {
                             CursorController._instance.SetInventoryPadlockCursor();
-                        } else if (_cursorType.cursorType == ItemPuzzlePart.CursorType.hand) {
+                        } else if (puzzlePart.cursorType == ItemPuzzlePart.CursorType.hand) {
                             CursorController._instance.SetInventoryHandCursor();
                         } else {
                             CursorController._instance.SetInventoryNormalCursor();
@@ -59,7 +59,7 @@ public class ItemsRay : MonoBehaviour {
                         // GetMouseButtonDown is true only on the press frame, so holding the
                         // button does not repeat the hit.
                         if (Input.GetMouseButtonDown(0)) {
-                            _cursorType.HitItem();
+                            puzzlePart.HitItem();
                         }
                     }
                 }
