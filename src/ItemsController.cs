@@ -428,14 +428,11 @@ public class ItemsController : MonoBehaviour {
 					float x2 =  Input.GetAxis("Mouse Y") * 10.0f * invertY;
 					float y2 =  Input.GetAxis("Mouse X") * 10.0f*invertX;
 					hold = true;
-					float x = 0.0f;
 					// The rotation axes are the camera's up and right directions; RotateAround uses
 					// only the axis direction.
-					var dist2 = 1.0f;
-					Vector3 newDir2 = new Vector3(x, dist2, 0.0f); //Works only with X axis
+					Vector3 newDir2 = new Vector3(0.0f, 1.0f, 0.0f); //Works only with X axis
 					Vector3 newDirection2 = mainCam.transform.TransformDirection(newDir2);
-					var dist3 = 1.0f;
-					Vector3 newDir3 = new Vector3(dist3, 0.0f,0.0f); //Works only with X axis
+					Vector3 newDir3 = new Vector3(1.0f, 0.0f,0.0f); //Works only with X axis
 					Vector3 newDirection3 = mainCam.transform.TransformDirection(newDir3);
 					// The per-item directionX and directionY act as multipliers that can disable
 					// or flip each spin axis.
