@@ -425,19 +425,19 @@ public class ItemsController : MonoBehaviour {
 				// skipped then. It is also blocked while the item is still lerping into place.
 				if (bSize.magnitude > 0f && !zoomIn) {
 					// Mouse movement on each axis, scaled and inverted if configured
-					float x2 =  Input.GetAxis("Mouse Y") * 10.0f * invertY;
-					float y2 =  Input.GetAxis("Mouse X") * 10.0f*invertX;
+					float mouseY =  Input.GetAxis("Mouse Y") * 10.0f * invertY;
+					float mouseX =  Input.GetAxis("Mouse X") * 10.0f*invertX;
 					hold = true;
 					// The rotation axes are the camera's up and right directions; RotateAround uses
 					// only the axis direction.
-					Vector3 newDir2 = new Vector3(0.0f, 1.0f, 0.0f); //Works only with X axis
-					Vector3 newDirection2 = mainCam.transform.TransformDirection(newDir2);
-					Vector3 newDir3 = new Vector3(1.0f, 0.0f,0.0f); //Works only with X axis
-					Vector3 newDirection3 = mainCam.transform.TransformDirection(newDir3);
+					Vector3 up = new Vector3(0.0f, 1.0f, 0.0f); //Works only with X axis
+					Vector3 upAxis = mainCam.transform.TransformDirection(up);
+					Vector3 right = new Vector3(1.0f, 0.0f,0.0f); //Works only with X axis
+					Vector3 rightAxis = mainCam.transform.TransformDirection(right);
 					// The per-item directionX and directionY act as multipliers that can disable
 					// or flip each spin axis.
-					currentItem.transform.RotateAround(pivot.position,newDirection2,currentItemScript.directionX*y2);
-					currentItem.transform.RotateAround(pivot.position,newDirection3,currentItemScript. directionY*x2);
+					currentItem.transform.RotateAround(pivot.position,upAxis,currentItemScript.directionX*mouseX);
+					currentItem.transform.RotateAround(pivot.position,rightAxis,currentItemScript. directionY*mouseY);
 					CursorController._instance.HideInventoryCursor();
 
 				}
