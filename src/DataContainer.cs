@@ -165,10 +165,10 @@ public class DataContainer : MonoBehaviour {
         // Only the first list of the pair is kept.
         ObjectivesTexts = objectivesTexts.Item1;
 
-        Tuple<string[,], string[,], string[]> sideObjectives2 = XMLDataLoader._instance.LoadSideObjectives();
-        sideObjectives = sideObjectives2.Item1;
-        sideObjectivesDescs = sideObjectives2.Item2;
-        sideObjectivesNames = sideObjectives2.Item3;
+        Tuple<string[,], string[,], string[]> sideObjectivesTexts = XMLDataLoader._instance.LoadSideObjectives();
+        sideObjectives = sideObjectivesTexts.Item1;
+        sideObjectivesDescs = sideObjectivesTexts.Item2;
+        sideObjectivesNames = sideObjectivesTexts.Item3;
 
         PlotsTexts = XMLDataLoader._instance.LoadPlots();
         ItemsTexts = XMLDataLoader._instance.LoadItems();
