@@ -296,11 +296,11 @@ public class GameManager : MonoBehaviour
         gsf.OwnedItems = itemsDB.ownedItems;
         gsf.Plots = plots;
         gsf.Objectives = objectives;
-        List<string> _load2 = new List<string>();
-        _load2.Add(ObjectivesPanelController._instance.sideObjective_0);
-        _load2.Add(ObjectivesPanelController._instance.sideObjective_1);
-        _load2.Add(ObjectivesPanelController._instance.sideObjective_2);
-        gsf.SideObjectives = _load2;
+        List<string> sideObjectives = new List<string>();
+        sideObjectives.Add(ObjectivesPanelController._instance.sideObjective_0);
+        sideObjectives.Add(ObjectivesPanelController._instance.sideObjective_1);
+        sideObjectives.Add(ObjectivesPanelController._instance.sideObjective_2);
+        gsf.SideObjectives = sideObjectives;
         gsf.TalkedWithNPC = talkedWithNPC;
         gsf.ToggleObjectsState = toggledObjects;
         if (FindObjectOfType<LevelManager>())
