@@ -352,21 +352,21 @@ public class LaptopController : MonoBehaviour
     public void SetArticle(int id)
     {
         // Only ids 0 and 1 are mapped; any other id keeps -1, which is out of range for the index.
-        int countingFirst = -1, countingSecond = -1;
+        int titleId = -1, textId = -1;
 
         if (id == 0)
         {
-            countingFirst = 70;
-            countingSecond = 71;
+            titleId = 70;
+            textId = 71;
         }
         else if (id == 1)
         {
-            countingFirst = 79;
-            countingSecond = 81;
+            titleId = 79;
+            textId = 81;
         }
 
-        articleTitle.text = DataContainer._instance.LocalizedTexts[countingFirst];
-        articleText.text = DataContainer._instance.LocalizedTexts[countingSecond];
+        articleTitle.text = DataContainer._instance.LocalizedTexts[titleId];
+        articleText.text = DataContainer._instance.LocalizedTexts[textId];
         articlePanel.SetActive(true);
 
     }
