@@ -61,10 +61,10 @@ public class KeyBind : MonoBehaviour
     {
         ToggleApplyButton();
         // A null result (no settings file) keeps the current bindings untouched.
-        Dictionary<string, KeyCode> _origList = LoadConfigurationFromFile();
-        if(_origList != null)
+        Dictionary<string, KeyCode> savedKeys = LoadConfigurationFromFile();
+        if(savedKeys != null)
         {
-            keys = tmp_keys = _origList;
+            keys = tmp_keys = savedKeys;
             ChangePlayerInput(keys);
         }
     }
