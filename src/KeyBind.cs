@@ -148,8 +148,8 @@ public class KeyBind : MonoBehaviour
                 {
                     // Modifying tmp_keys inside the foreach is only possible because the loop
                     // breaks right after.
-                    var objectValue = tmp_keys.FirstOrDefault(x => x.Value == value).Key;
-                    tmp_keys[objectValue] = KeyCode.None;
+                    var boundAction = tmp_keys.FirstOrDefault(x => x.Value == value).Key;
+                    tmp_keys[boundAction] = KeyCode.None;
                     FillFields();
                     break;
                 }
