@@ -174,7 +174,6 @@ public class KeyBind : MonoBehaviour
         if (applyButton != null)
         {
             bool equal = true;
-            int i = 0;
             foreach(var val in keys.Values)
             {
                 if(val != kc)
@@ -182,7 +181,6 @@ public class KeyBind : MonoBehaviour
                     equal = false;
                     break;
                 }
-                i++;
             }
                 
             if (!equal)
