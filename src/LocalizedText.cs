@@ -39,32 +39,26 @@ public class LocalizedText : MonoBehaviour {
         if (id == 23) {
             string key = allKeys[4].keys[0].ToString().ToUpper();
 
-            string version = string.Empty;
             // A Space binding keeps the localized text as it is.
             if (key != "SPACE") {
-                version = key;
-
                 int indx = text.IndexOf('(');
                 // Length - (Length - indx) equals indx, keeping the text before the first '('.
                 // "Use (E)" with key Q gives "Use (Q)". With no '(' indx is -1 and Substring
                 // throws.
                 string newpickupTextstart = text.Substring(0, text.Length - (text.Length - indx));
 
-                text = newpickupTextstart + "(" + version + ")";
+                text = newpickupTextstart + "(" + key + ")";
             }
         }
 
         if (id == 54) {
             string key = allKeys[4].keys[0].ToString().ToUpper();
 
-            string version = string.Empty;
             if (key != "SPACE") {
-                version = key;
-
                 int indx = text.IndexOf('(');
                 string newpickupTextstart = text.Substring(0, text.Length - (text.Length - indx));
 
-                text = newpickupTextstart + "(" + version + ")";
+                text = newpickupTextstart + "(" + key + ")";
             }
         }
 
