@@ -79,9 +79,7 @@ public class StairsMechanism : MonoBehaviour
 
             if (currentId != -1)
             {
-                // The Parse and GetName round trip gives the same value as a plain int cast of
-                // correctSymbol.
-                int intMech = (int)System.Enum.Parse(typeof(Mechasim.CorrectSymbol), System.Enum.GetName(typeof(Mechasim.CorrectSymbol), mechanism.correctSymbol));
+                int intMech = (int)mechanism.correctSymbol;
                 if (currentId == intMech)
                 {
                     stairsPuzzleController.AddSolution(floorId);
