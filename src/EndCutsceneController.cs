@@ -98,7 +98,6 @@ public class EndCutsceneController : MonoBehaviour
 
 
             float timeSinceStarted2 = Time.time - timeStartedLerping_CameraPosition;
-            float percentageCompleteRotateCamera2 = timeSinceStarted2;
             cameraTransform.localPosition = Vector3.Lerp(cameraTransform.localPosition, headTarget, timeSinceStarted2 * 0.01f);
         }
         if (displace)

@@ -101,7 +101,6 @@ public class FindingAmandaEvent : MonoBehaviour
             animator.transform.rotation = Quaternion.Lerp(animator.transform.rotation, cameraTargetRot, percentageCompleteRotateCamera * 0.01f);
 
             float timeSinceStarted2 = Time.time - timeStartedLerping_CameraPosition;
-            float percentageCompleteRotateCamera2 = timeSinceStarted2;
             // Centres the camera on the head in local x and z while keeping its height.
             cameraTransform.localPosition = Vector3.Lerp(cameraTransform.localPosition, headTarget, timeSinceStarted2 * 0.01f);
         }
