@@ -150,7 +150,6 @@ public class MomoEatterAI : AIPath {
 			// starts the run.
 			AnimatorClipInfo[] animatorinfo = animator.GetCurrentAnimatorClipInfo(0);
 			if (animatorinfo.Length > 0) {
-				float currentClipLenght = animatorinfo[0].clip.length;
 				string clipName = animatorinfo[0].clip.name;
 				if (clipName == "EatLoop" || clipName == "StartEat") {
 					SetAnimation("EndEat");
@@ -264,7 +263,6 @@ public class MomoEatterAI : AIPath {
 	public void ChangeFoodPlaceAction() {
 		AnimatorClipInfo[] animatorinfo = animator.GetCurrentAnimatorClipInfo(0);
 		// Assumes layer 0 is playing a clip; an empty clip array throws here.
-		float currentClipLenght = animatorinfo[0].clip.length;
 		string clipName = animatorinfo[0].clip.name;
 		if(clipName == "EatLoop") {
 			eatAction = SetEat;

@@ -175,7 +175,6 @@ public class WillardAI : AIPath {
 
 	public void SetSprint() {
 		AnimatorClipInfo[] animatorinfo = animator.GetCurrentAnimatorClipInfo(0);
-		float currentClipLenght = animatorinfo[0].clip.length;
 		string clipName = animatorinfo[0].clip.name;
 		// A sprint would cut off a ranged attack or the idle wait, so it is skipped then.
 		if (clipName != "RangedAttack" && clipName != "IdleWait") {
@@ -220,7 +219,6 @@ public class WillardAI : AIPath {
 	public void SetAttack(bool playerIsCrouched) {
 		CalmDownRangeAttack();
 		AnimatorClipInfo[] animatorinfo = animator.GetCurrentAnimatorClipInfo(0);
-		float currentClipLenght = animatorinfo[0].clip.length;
 		string clipName = animatorinfo[0].clip.name;
 			Vector3 dirToPlayer = player.position - transform.position;
 			float angle = Vector3.Angle(dirToPlayer, transform.forward);
