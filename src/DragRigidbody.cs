@@ -40,7 +40,6 @@ public class DragRigidbody : MonoBehaviour
         {
             return;
         }
-        Camera mainCamera = cam;
 
         // We need to actually hit an object
 
