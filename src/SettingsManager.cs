@@ -127,7 +127,7 @@ public class SettingsManager : MonoBehaviour
         // ApplyChangedSettings below use DataContainer._instance.
         if (!FindObjectOfType<DataContainer>())
         {
-            GameObject tmpGo = Instantiate(Resources.Load("Instantinated/DataContainer")) as GameObject;
+            Instantiate(Resources.Load("Instantinated/DataContainer"));
         }
 
         // Camera.main is captured here, in Awake, so later brightness and SSAO changes reach the
