@@ -98,7 +98,6 @@ public class ObjectivesDB : MonoBehaviour {
 		XmlNodeList list;
 
 		int pos = 0;
-		int sideObjectiveId = 0;
 		foreach (XmlNode node in xmlNodeList) {
 			//Get objectives list
 			list = node.SelectNodes ("Objective");
@@ -115,8 +114,6 @@ public class ObjectivesDB : MonoBehaviour {
 				// exactly five. A shorter list shifts the next story's columns.
 				if (pos == 5) {
 					pos = 0;
-
-					sideObjectiveId++;
 				}
 			}
 		}
