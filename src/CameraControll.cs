@@ -102,7 +102,7 @@ public class CameraControll : MonoBehaviour {
     }
 
     private void ChangeSettings() {
-        mainCam.cullingMask = (int)this.currentItemCamMask;
+        mainCam.cullingMask = currentItemCamMask;
         currentItemMask.cullingMask = 0;
         mainCam.renderingPath = RenderingPath.DeferredShading;
         currentItemMask.renderingPath = RenderingPath.UsePlayerSettings;
@@ -119,8 +119,8 @@ public class CameraControll : MonoBehaviour {
     /// fades sepia up to 1.
     /// </summary>
     public void StartSepiaEffect() {
-        mainCam.cullingMask = (int)mainCamMask;
-        currentItemMask.cullingMask = (int)currentItemCamMask;
+        mainCam.cullingMask = mainCamMask;
+        currentItemMask.cullingMask = currentItemCamMask;
         currentItemMask.renderingPath = RenderingPath.DeferredShading;
         mainCam.renderingPath = RenderingPath.UsePlayerSettings;
         ssrMainCam.enabled = false;

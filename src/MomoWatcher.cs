@@ -122,7 +122,7 @@ public class MomoWatcher : MonoBehaviour
             targetPos = characterController.bounds.center;
             // The cast result is reused by CheckHit; a miss leaves hit.collider null, which counts
             // as not seeing the player.
-            Physics.Raycast(transform.position, targetPos - transform.position, out hit, Mathf.Infinity, (int)targetMask);
+            Physics.Raycast(transform.position, targetPos - transform.position, out hit, Mathf.Infinity, targetMask);
 
             // check player behind: out of the view cone the player is not seen, only heard below
             if (angle < viewAngle / 2)

@@ -104,7 +104,7 @@ public class MomoWatcherEatter : MonoBehaviour
     private void Raycasting()
     {
         targetPos = characterController.bounds.center;
-        Physics.Raycast(transform.position, targetPos - transform.position, out hit, Mathf.Infinity, (int)targetMask);
+        Physics.Raycast(transform.position, targetPos - transform.position, out hit, Mathf.Infinity, targetMask);
 
         if (hit.collider != null)
         {
