@@ -52,8 +52,7 @@ public class PlayerAnimation : MonoBehaviour
     {
         if(skipController != null)
         {
-            UnityEngine.Events.UnityAction action = Skip;
-            skipController.Activate(action);
+            skipController.Activate(Skip);
         }
 
         if(playerHead == null)
