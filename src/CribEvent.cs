@@ -96,7 +96,7 @@ public class CribEvent : MonoBehaviour
     }
 
     void StopMoving() {
-        // The two controller calls run around the flag resets; their order is kept as it is.
+        // The two controller calls run around the flag resets.
         SmartFPController.FirstPersonController.instance.TMP2();
 
         moveToTargetPosition = false;

@@ -169,8 +169,8 @@ public class Telephone : MonoBehaviour {
 
                             script.PressedButton();
 
-                            // usedPhone is never set in the shown code, so this branch and
-                            // ActivePhone's ring always run.
+                            // usedPhone is never set, so this branch and ActivePhone's ring
+                            // always run.
                             if (usedPhone == false)
                             {
                                 if (isRinging)
