@@ -8,7 +8,7 @@ public class CreditsController : MonoBehaviour
     public Transform creditsPanel;
 
     float speed = 0.8f;
-    float endYPosition;
+    float yPosition;
     Vector3 startPosition;
 
     bool isLerping;
@@ -26,7 +26,7 @@ public class CreditsController : MonoBehaviour
         }
         
         creditsPanel.transform.position = startPosition;
-        endYPosition = creditsPanel.transform.position.y;
+        yPosition = creditsPanel.transform.position.y;
         isLerping = true;
     }
 
@@ -34,10 +34,10 @@ public class CreditsController : MonoBehaviour
     {
         if (isLerping)
         {
-            endYPosition += Time.deltaTime * speed;
-            creditsPanel.transform.position = new Vector3(creditsPanel.transform.position.x, endYPosition, creditsPanel.transform.position.z);
+            yPosition += Time.deltaTime * speed;
+            creditsPanel.transform.position = new Vector3(creditsPanel.transform.position.x, yPosition, creditsPanel.transform.position.z);
 
-            if(endYPosition > 40f)
+            if(yPosition > 40f)
             {
                 isLerping = false;
                 BackToMainMenu();
