@@ -471,9 +471,9 @@ public class EyeMaskController : MonoBehaviour
     /// <summary>
     /// Sets the target FOV, then passes 0 and 2.5 to ChangeCameraFov on the same controller.
     /// </summary>
-    void SetCameraFOV(float _maskFov)
+    void SetCameraFOV(float fov)
     {
-        CameraControll._instance.ChangeCurrentCamerasFov(_maskFov);
+        CameraControll._instance.ChangeCurrentCamerasFov(fov);
         CameraControll._instance.ChangeCameraFov(0, 2.5f);
     }
 
