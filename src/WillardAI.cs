@@ -87,10 +87,10 @@ public class WillardAI : AIPath {
 		}
 		// Everything tagged Destroyable within 15 units explodes, and the player in that radius
 		// takes rangeAttackDamage.
-		Collider[] wallCollider = Physics.OverlapSphere(transform.position, 15, mask);
+		Collider[] colliders = Physics.OverlapSphere(transform.position, 15, mask);
 		bool wallDestroyed = false;
 		int destroyedThings = 0;
-		foreach (Collider coll in wallCollider) {
+		foreach (Collider coll in colliders) {
 			if (coll.tag == "Destroyable") {
 				// Assumes every Destroyable collider carries an ExplodingThing.
 				ExplodingThing explosion = coll.GetComponent<ExplodingThing>();
