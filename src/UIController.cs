@@ -31,7 +31,7 @@ public class UIController : MonoBehaviour {
 
 	List<string> LoadLocalizedTexts()
 	{
-		List<string> dummyList = new List<string> ();
+		List<string> loadedTexts = new List<string> ();
 		XmlDocument xmlDoc = new XmlDocument();
 		xmlDoc.LoadXml(interfaceXML.text);
 
@@ -43,11 +43,11 @@ public class UIController : MonoBehaviour {
 			{
 				if (localizedTextNodes [i].Name == "InterfaceText") 
 				{
-					dummyList.Add (localizedTextNodes [i].Attributes ["text"].InnerText);
+					loadedTexts.Add (localizedTextNodes [i].Attributes ["text"].InnerText);
 				}
 			}
 		}
-		return dummyList;
+		return loadedTexts;
 	}
 
 	public void ChangeInterfaceLang()
