@@ -17,11 +17,11 @@ public class GameSave : MonoBehaviour
         }
         return false;
     }
-    public void Save(GameSaveFile settingsFile)
+    public void Save(GameSaveFile saveFile)
     {
         BinaryFormatter bf = new BinaryFormatter();
         FileStream file = new FileStream(Application.persistentDataPath + "/game_data.sav",FileMode.Create);
-        bf.Serialize(file, settingsFile);
+        bf.Serialize(file, saveFile);
         file.Close();
     }
     
