@@ -76,9 +76,9 @@ public class LevelManager : MonoBehaviour
 
         // For each saved id, every toggle object in this checkpoint is checked; a component whose
         // id matches takes the saved state.
-        Dictionary<int, bool> dictionary = GameManager._instance.toggledObjects;
+        Dictionary<int, bool> toggledObjects = GameManager._instance.toggledObjects;
 
-        foreach (KeyValuePair<int, bool> kvp in dictionary)
+        foreach (KeyValuePair<int, bool> kvp in toggledObjects)
         {
             foreach (GameObject c in checkpoint.toggleObjects)
             {
