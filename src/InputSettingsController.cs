@@ -76,7 +76,6 @@ public class InputSettingsController
     {
         string filename = Application.persistentDataPath + filePath;
         XmlSerializer xmlSerializer = new XmlSerializer(typeof(PublicInputSettings));
-        MemoryStream stream = new MemoryStream();
         // false overwrites the file, so each save fully replaces the previous bindings.
         StreamWriter writer = new StreamWriter(filename, false, System.Text.Encoding.UTF8);
         PublicInputSettings keyList = new PublicInputSettings
@@ -84,9 +83,7 @@ public class InputSettingsController
             Keyboard = keys
         };
         xmlSerializer.Serialize(writer, keyList);
-        stream.Dispose();
         writer.Dispose();
-        stream.Close();
     }
     
     private List<Entry> LoadFile(string filePath)

@@ -36,17 +36,12 @@ public class SettingSave : MonoBehaviour
 		string destination = Application.persistentDataPath + "/settings.xml";
 
 		XmlSerializer serializer = new XmlSerializer(typeof(PublicSettingsFile));
-        // This MemoryStream is never written to; the serializer writes straight to the file
-        // through writer.
-        MemoryStream stream = new MemoryStream();
 
 	    StreamWriter writer;
 	    writer = new StreamWriter (destination, false, System.Text.Encoding.UTF8);
 	    serializer.Serialize(writer, settingsFile);
-        stream.Dispose();
         // Disposing the writer flushes it; the file may stay incomplete until this runs.
         writer.Dispose();
-        stream.Close();
 	}
 
 	public void Save(PublicSettingsFile settingsFile){
@@ -54,14 +49,11 @@ public class SettingSave : MonoBehaviour
 		string destination = Application.persistentDataPath + "/settings.xml";
 
 		XmlSerializer serializer = new XmlSerializer(typeof(PublicSettingsFile));
-        MemoryStream stream = new MemoryStream();
 		
 	    StreamWriter writer;
 	    writer = new StreamWriter (destination, false, System.Text.Encoding.UTF8);
 	    serializer.Serialize(writer, settingsFile);
-        stream.Dispose();
         writer.Dispose();
-        stream.Close();
 	}
 
 	/// <summary>
@@ -96,13 +88,10 @@ public class SettingSave : MonoBehaviour
 		string destination = Application.persistentDataPath + "/settings_default.xml";
 
 		XmlSerializer serializer = new XmlSerializer(typeof(PublicSettingsFile));
-        MemoryStream stream = new MemoryStream();
 
 	    StreamWriter writer;
 	    writer = new StreamWriter (destination, false, System.Text.Encoding.UTF8);
 	    serializer.Serialize(writer, settingsFile);
-        stream.Dispose();
         writer.Dispose();
-        stream.Close();
 	}
 }
