@@ -328,8 +328,7 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public void GameEnd()
     {
-        GameSaveFile _load = new GameSaveFile();
-        _load = gameSave.Load();
+        GameSaveFile _load = gameSave.Load();
         _load.endGame = true;
         gameSave.Save(_load);
     }

@@ -372,8 +372,7 @@ public class ItemPanelContoller : MonoBehaviour
 
     public void InstantiateOwnedItemsAtStart(ItemsDB itemsDB)
     {
-        List<int> ownedItems = new List<int>();
-        ownedItems = itemsDB.ownedItems;
+        List<int> ownedItems = itemsDB.ownedItems;
        
         foreach(int i in ownedItems)
         {
