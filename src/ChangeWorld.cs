@@ -112,8 +112,7 @@ public class ChangeWorld : MonoBehaviour
             // Briefly parented to the player so localPosition gives the portal's position in the
             // player's space; it is unparented again right after.
             currentPortal.transform.SetParent(player.transform);
-            int side = -1;
-            side = PortalSide(currentPortal.transform);
+            int side = PortalSide(currentPortal.transform);
 
             // For portals on the player's right side, the camera's target is the center point
             // turned 180 degrees so the camera faces through.

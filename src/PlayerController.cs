@@ -179,8 +179,7 @@ public class PlayerController : MonoBehaviour
     void SetHeadAnimation(RuntimeAnimatorController controller)
     {
         Vector3 pDirection = Camera.main.transform.forward; // Player Direction
-        Quaternion rot = Quaternion.identity;
-        rot = Quaternion.LookRotation(pDirection);
+        Quaternion rot = Quaternion.LookRotation(pDirection);
         // Keeps only the yaw of the look rotation, so the spawned body stands upright facing the
         // player's way.
         Quaternion rotation = Quaternion.Euler(0, rot.eulerAngles.y, 0);
