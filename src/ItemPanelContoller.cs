@@ -477,7 +477,6 @@ public class ItemPanelContoller : MonoBehaviour
         currentElementsGroup = holdElementsGroups;
 
         previousElementsGroup = null;
-        previousElementsGroup = null;
 
         currentElementsGroup.gameObject.SetActive(true);
         currentButtonsGroup.gameObject.SetActive(true);
