@@ -7,7 +7,7 @@ public class UnsetViewPanel : MonoBehaviour {
 	public void InstantiatePanel(Transform prefabParent)
 	{
 		GameObject panelPrefab = Resources.Load ("Instantinated/UnsetViewPanel") as GameObject;
-		instantiatedPanel = (Instantiate (panelPrefab) as GameObject).transform;
+		instantiatedPanel = Instantiate (panelPrefab).transform;
 		instantiatedPanel.SetParent (prefabParent);
 		RectTransform rectTrans = instantiatedPanel.GetComponent<RectTransform> ();
 		rectTrans.localEulerAngles = new Vector3 (0f, 0f, 0f);
