@@ -63,24 +63,24 @@ public class Chest_RoundSymbol : MonoBehaviour {
 		}
 	}
 
-	public void AddPart(Chest_RoundSymbol_Element ipp) {
+	public void AddPart(Chest_RoundSymbol_Element part) {
 		// Duplicates are ignored, so one element counts once toward solvedCount.
-		if(!chest_RoundSymbol.Contains(ipp)) {
-			chest_RoundSymbol.Add(ipp);
+		if(!chest_RoundSymbol.Contains(part)) {
+			chest_RoundSymbol.Add(part);
 			CheckSolved();
 		}
 	}
-	public void RemovePart(Chest_RoundSymbol_Element ipp) {
-		if(chest_RoundSymbol.Contains(ipp)) {
-			chest_RoundSymbol.Remove(ipp);
+	public void RemovePart(Chest_RoundSymbol_Element part) {
+		if(chest_RoundSymbol.Contains(part)) {
+			chest_RoundSymbol.Remove(part);
 		}
 	}
 	public void CheckSolved() {
 		if(chest_RoundSymbol.Count == solvedCount) {
 			GetComponent<AudioSource>().Play();
-			foreach(Chest_RoundSymbol_Element ipp in chest_RoundSymbol) {
+			foreach(Chest_RoundSymbol_Element part in chest_RoundSymbol) {
 				// Untagging stops the raycast treating the solved elements as clickable parts.
-				ipp.tag = "Untagged";
+				part.tag = "Untagged";
 			}
 			chest_RoundSymbol.Clear();
 			foreach(ItemPartAnimation ipa in animationParts) {

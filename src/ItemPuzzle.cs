@@ -17,20 +17,20 @@ public class ItemPuzzle : MonoBehaviour
     /// <summary>
     /// Duplicates are ignored, so a part is counted once.
     /// </summary>
-    public void AddPart(ItemPuzzlePart ipp)
+    public void AddPart(ItemPuzzlePart part)
     {
-        if (!itemsPuzzleParts.Contains(ipp))
+        if (!itemsPuzzleParts.Contains(part))
         {
-            itemsPuzzleParts.Add(ipp);
+            itemsPuzzleParts.Add(part);
             CheckSolved();
         }
     }
 
-    public void RemovePart(ItemPuzzlePart ipp)
+    public void RemovePart(ItemPuzzlePart part)
     {
-        if (itemsPuzzleParts.Contains(ipp))
+        if (itemsPuzzleParts.Contains(part))
         {
-            itemsPuzzleParts.Remove(ipp);
+            itemsPuzzleParts.Remove(part);
             CheckSolved();
         }
     }
@@ -45,10 +45,10 @@ public class ItemPuzzle : MonoBehaviour
                 ipa.MoveToStartPos();
             }
 
-            foreach (ItemPuzzlePart ipp in itemsPuzzleParts)
+            foreach (ItemPuzzlePart part in itemsPuzzleParts)
             {
-                Destroy(ipp.GetComponent<Collider>());
-                Destroy(ipp);
+                Destroy(part.GetComponent<Collider>());
+                Destroy(part);
             }
         }
     }

@@ -121,19 +121,19 @@ public class P_KeyController : MonoBehaviour
     /// <summary>
     /// A part is added only once; CheckSolved runs on every new addition.
     /// </summary>
-    public void AddPart(P_KeyElement ipp)
+    public void AddPart(P_KeyElement part)
     {
-        if (!keys.Contains(ipp))
+        if (!keys.Contains(part))
         {
-            keys.Add(ipp);
+            keys.Add(part);
             CheckSolved();
         }
     }
-    public void RemovePart(P_KeyElement ipp)
+    public void RemovePart(P_KeyElement part)
     {
-        if (keys.Contains(ipp))
+        if (keys.Contains(part))
         {
-           keys.Remove(ipp);
+           keys.Remove(part);
         }
     }
 
